@@ -139,7 +139,7 @@ public class SaveData : ScriptableObject
     {
         get
         {
-            return 99999999;
+            return m_Money;
         }
         private set
         {

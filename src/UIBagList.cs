@@ -1,5 +1,3 @@
-using KoganeUnityLib;
-using Shapes;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -306,7 +304,7 @@ public class UIBagList : Bag
                         save.AddMoney(m_SelectItem.Price);
                         DataManager.Save();
                         Relist(true);
-                    });
+                    }, null);
             }
             else
             {
@@ -335,7 +333,7 @@ public class UIBagList : Bag
                             DataManager.Save();
                             Relist(true);
                         }
-                    });
+                    }, null);
             }
         }
 

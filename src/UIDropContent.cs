@@ -47,7 +47,7 @@ public class UIDropContent : UIEquipmentBase
 
 			switch( type )
 			{
-			case ItemType.None:
+			case ItemType.Sell:
 				{
 					isEquipmentActive = false;
 				}
@@ -81,7 +81,7 @@ public class UIDropContent : UIEquipmentBase
 
 		if( item.GetDropType == DropType.Item )
 		{
-			if( GetDropItem.Type != ItemType.None )
+			if( GetDropItem.Type != ItemType.Sell )
 			{
 				select = true;
 			}

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Lanvania;
 /// <summary>
 /// データではなく傭兵の生成も行う
 /// </summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Lanvania;
 
 /// <summary>
 /// Shared item and equipment display; labels are indexed by UILabelType, and missing labels are
@@ -295,7 +294,7 @@ public class UIEquipmentBase : MonoBehaviour
 			SetUILabel( UILabelType.Require, empty );
 			SetUILabel( UILabelType.Strengthen, empty );
 			SetUILabel( UILabelType.Narrative, empty );
-			if( itemData.Type != ItemType.None )
+			if( itemData.Type != ItemType.Sell )
             {
                 // The description key is the item's OriName with "_L" appended.
                 str = Localization.Get( string.Format( "{0}_L", itemData.OriName ), true );

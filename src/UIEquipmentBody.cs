@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Lanvania;
 
 public class UIEquipmentBody : UIEquipmentBase
 {

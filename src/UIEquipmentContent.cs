@@ -93,7 +93,7 @@ public class UIEquipmentContent : UIEquipmentBase
 		{
 			SetUILabel(UILabelType.Amount,string.Empty);
 		}
-		else if(data.GetDropType == DropType.MissionItem)
+		else if(data.GetDropType == DropType.Item)
 		{
 			SetUILabel(UILabelType.Name,string.Format("{0} X {1}",data.Name,GetDropItem.Amount));
 		}

@@ -179,7 +179,7 @@ public class UIFightingPlay : MonoBehaviour
         var unitImages = m_MercenaryUnitImage;
         for (int i = unitImages.Length - 1; i >= 0; --i)
         {
-            if (unitImages[i].Type == UnitImage.StatusType.Alive)
+            if (unitImages[i].Type == UnitImage.StatusType.Normal)
             {
                 m_To.x = unitImages[i].transform.localPosition.x;
                 break; 
@@ -312,7 +312,7 @@ public class UIFightingPlay : MonoBehaviour
             for (int i = 0; i < length; ++i)
             {
                 var unitImage = m_MercenaryUnitImage[i];
-                var type = UnitImage.StatusType.Alive;
+                var type = UnitImage.StatusType.Normal;
                 if (survive[i] == FightingProcess.MercenarySurvive.Type.Death && unitImage.Type == type)
                 {
                     unitImage.PlayAnimation(UnitImage.AnimationType.player_dead, () =>
@@ -394,7 +394,7 @@ public class UIFightingPlay : MonoBehaviour
                             var unitImages = m_MercenaryUnitImage;
                             for (int ii = 0, lengthI = unitImages.Length; ii < lengthI; ++ii)
                             {
-                                if (unitImages[ii].Type == UnitImage.StatusType.Alive)
+                                if (unitImages[ii].Type == UnitImage.StatusType.Normal)
                                 {
                                     unitImages[ii].PlayAnimation(UnitImage.AnimationType.player_victory, null);
                                 }

@@ -205,7 +205,7 @@ public class UIFusion : MonoBehaviour
                     save.AddItem(remove);
                     DataManager.Save();
                     Close();
-                });
+                }, null);
                 return;
             }
         }
@@ -265,7 +265,7 @@ public class UIFusion : MonoBehaviour
         // Plays the success sound one real-time second in, during the animation.
         Singleton<TimerManager>.Instance.AddRealTimeEvent(1.0f, () =>
         {
-            Singleton<AudioManager>.Instance.Play("UI_success");
+            Singleton<AudioManager>.Instance.Play("UI_success", AudioManager.CategoryType.UI);
         });
         m_UIAnimation.PlayAnimationClip(m_FusionSuccess, () =>
         {

@@ -76,7 +76,7 @@ public class UIHomePageWindow : UIWindowController
             finish = true;
         });
             
-        var sfx = SFXManager.Instance.Get("Sfx/", "sfx_turn_02");
+        var sfx = SFXManager.Instance.Get("Sfx/", "sfx_turn_02", 1);
         var sfxTra = sfx.transform;
         sfxTra.parent = uiManager.Parent;
         sfxTra.localPosition = Vector3.zero;

@@ -58,7 +58,7 @@ public class UIStrengthen : MonoBehaviour {
 						EquipmentData resultData = (EquipmentData)m_TempItem[ResultIndex];
 						ItemData.ViceType vice = itemData.UseViceType;
 						bool hideC = false;
-						if (vice == ItemData.ViceType.Default) {
+						if (vice == ItemData.ViceType.A) {
 							if (baseData.Special) {
 								YesModalViewWindow.ShowPopup(Localization.Get("UnableStrengthen"));
 								return;
@@ -105,7 +105,7 @@ public class UIStrengthen : MonoBehaviour {
 		EquipmentData baseEqi = (EquipmentData)m_TempItem[BaseIndex];
 		ItemData item = (ItemData)m_TempItem[ItemIndex];
 		ItemData.ViceType vice = item.UseViceType;
-		if (baseEqi.IsMaxStrengthen && vice == ItemData.ViceType.Default) {
+		if (baseEqi.IsMaxStrengthen && vice == ItemData.ViceType.A) {
 			YesModalViewWindow.ShowPopup(Localization.Get("IsMaxStrengthen"));
 			return;
 		}
@@ -120,7 +120,7 @@ public class UIStrengthen : MonoBehaviour {
 		bool hideSkillC = false;
 		bool success = true;
 		string clipName = string.Empty;
-		if (vice == ItemData.ViceType.Default) {
+		if (vice == ItemData.ViceType.A) {
 			bool unlock = save.GetUnlock(SaveData.UnlockType.StrengthenUp);
 			// The chance is a percent plus 10 when StrengthenUp is unlocked. Example: 60 becomes
 			// 0.70, which succeeds when Random.value is at or below 0.70.
@@ -168,7 +168,7 @@ public class UIStrengthen : MonoBehaviour {
 			update += () => {
 				m_UIEquipmentContent[ItemIndex].SetData(item);
 			};
-			if (vice == ItemData.ViceType.Default) {
+			if (vice == ItemData.ViceType.A) {
 				resultEqi.SetStrengthen(baseEqi, item.StrengthenValue);
 			} else if (vice == ItemData.ViceType.C) {
 				resultEqi.StrengthenMaxUp(baseEqi);

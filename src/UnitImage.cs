@@ -132,7 +132,7 @@ public class UnitImage : ScenesObject{
 		// Anything that is not a UnitBase is loaded as a monster texture; UnitBase values are
 		// loaded as mercenary textures.
 		bool isMonster = !(valueBase is UnitBase);
-		TextureType type = isMonster ? TextureType.Unit : TextureType.Mercenary;
+		TextureType type = isMonster ? TextureType.Enemy : TextureType.Mercenary;
 		var texture = DataManager.GetTexture(type, imageName);
 		if( texture == null )
 			return;

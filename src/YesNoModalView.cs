@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-using Debug = DebugUtil;
 
 public class YesNoModalView : YesNoPopupModalBase
 {

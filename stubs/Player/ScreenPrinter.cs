@@ -1,0 +1,57 @@
+// Host stand-in: prints the screen — every active widget under the UI root, in drawing order.
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+public static class ScreenPrinter
+{
+    public static string Show(GameObject root)
+    {
+        var rows = new List<KeyValuePair<int, string>>();
+        foreach (var go in Walk(root.transform))
+        {
+            var panel = go.GetComponentInParent<UIPanel>();
+            int depth = panel == null ? 0 : panel.depth;
+            foreach (var line in Describe(go)) rows.Add(new KeyValuePair<int, string>(depth, PathOf(go, root) + "  " + line));
+        }
+        var sb = new StringBuilder("---- screen ----\n");
+        foreach (var r in rows.OrderBy(r => r.Key)) sb.Append(r.Value).Append('\n');
+        return sb.Append("----").ToString();
+    }
+
+    static IEnumerable<string> Describe(GameObject go)
+    {
+        var button = go.GetComponent<UIButton>();
+        if (button != null) yield return "Button" + (button.isEnabled ? "" : "  disabled");
+        var toggle = go.GetComponent<UIToggle>();
+        if (toggle != null) yield return "Toggle  " + (toggle.value ? "on" : "off");
+        var slider = go.GetComponent<UIProgressBar>();
+        if (slider != null) yield return "Slider  " + slider.value.ToString("0.00", CultureInfo.InvariantCulture);
+        var popup = go.GetComponent<UIPopupList>();
+        if (popup != null) yield return "PopupList  " + popup.value + "  [" + string.Join(" | ", popup.items) + "]";
+        var label = go.GetComponent<UILabel>();
+        if (label != null) yield return "Label  \"" + (label.text ?? "").Replace("\n", "\\n") + "\"";
+        var sprite = go.GetComponent<UISprite>();
+        if (sprite != null) yield return "Sprite  " + sprite.spriteName;
+        var texture = go.GetComponent<UITexture>();
+        if (texture != null) yield return "Texture  " + (texture.mainTexture == null ? "-" : texture.mainTexture.name);
+    }
+
+    /// <summary>Active objects under t, depth first, in hierarchy order.</summary>
+    public static IEnumerable<GameObject> Walk(Transform t)
+    {
+        if (!t.gameObject.activeInHierarchy) yield break;
+        yield return t.gameObject;
+        for (int i = 0; i < t.childCount; i++)
+            foreach (var go in Walk(t.GetChild(i))) yield return go;
+    }
+
+    public static string PathOf(GameObject go, GameObject root)
+    {
+        var parts = new List<string>();
+        for (var t = go.transform; t != null && t != root.transform; t = t.parent) parts.Insert(0, t.name);
+        return string.Join("/", parts);
+    }
+}
