@@ -76,15 +76,15 @@ public class UnitDataObject : ScriptableObject {
 
             SwitchImage switchImage = GetSwitchImage(newUnit);
             switchImage.SetData(GetSwitchImage(unit).GetContent);
+            // NewData appended the new unit and its rows at the end; they come out before the
+            // inserts at index, while the unit's index still points at its own rows.
+            RemoveData(newUnit);
             m_DropData.Insert(index, newDrop);
             m_SkillSave.Insert(index, skillSave);
             m_SwitchImage.Insert(index, switchImage);
+        } else {
+            RemoveData(newUnit);
         }
-
-        // NewData appended the new unit and its rows at the end; this takes them out again after
-        // their rows were inserted at index. RemoveData must run after those inserts, because
-        // removing by the unit's index would otherwise drop the wrong rows.
-        RemoveData(newUnit);
         m_UnitData.Insert(index, newUnit);
     }
 

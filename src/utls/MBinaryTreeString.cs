@@ -89,7 +89,7 @@ namespace utls
                 int pIndexable = Name[0];
                 int lIndexable = leaf.Name[0];
 
-                if (pIndexable >= lIndexable)
+                if (pIndexable <= lIndexable)
                 {
                     if (leaf.Left != null)
                         return Contains(Name, leaf.Left);
@@ -158,7 +158,7 @@ namespace utls
                 int pIndexable = Name[0];
                 int lIndexable = leaf.Name[0];
 
-                if (pIndexable >= lIndexable)
+                if (pIndexable <= lIndexable)
                 {
                     if (leaf.Left != null)
                         return Find(Name, leaf.Left);
@@ -183,7 +183,7 @@ namespace utls
                 int pIndexable = Name[0];
                 int lIndexable = leaf.Name[0];
 
-                if (pIndexable >= lIndexable)
+                if (pIndexable <= lIndexable)
                 {
                     if (leaf.Left != null)
                         return FindKey(Name, leaf.Left);
@@ -265,7 +265,7 @@ namespace utls
                 int pIndexable = Name[0];
                 int lIndexable = leaf.Name[0];
 
-                if (pIndexable >= lIndexable)
+                if (pIndexable <= lIndexable)
                 {
                     if (leaf.Left != null)
                         return Remove(Name, leaf.Left);

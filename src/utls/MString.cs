@@ -209,8 +209,8 @@ namespace utls
 
         /// <summary>
         /// Writes decimal digits without int.ToString. It counts the digits, builds the matching
-        /// power of ten, then takes the leading digit off each step. For 305 the float shrinks 305
-        /// → 30.5 → 3.05, giving 3 digits and i = 100; the loop then appends Maths.cNumber[3], [0]
+        /// power of ten, then takes the leading digit off each step. For 305 the count shrinks 305
+        /// → 30 → 3, giving 3 digits and i = 100; the loop then appends Maths.cNumber[3], [0]
         /// and [5]. A negative number first gets '-' and is negated.
         /// </summary>
         public void Append_Int(int number)
@@ -222,12 +222,12 @@ namespace utls
             }
 
             int Number2 = -1;
-            float Length = (float)number;
+            int Length = number;
             int xLength = 1;
 
-            while ((int)Length / 10 != 0)
+            while (Length / 10 != 0)
             {
-                Length = Length * 0.1f;
+                Length /= 10;
                 xLength++;
             }
 
@@ -404,11 +404,11 @@ namespace utls
             char[] ch = new char[Length];
             for (int i = 0; i < Length; i++)
             {
-                if (sb.Length <= i)
+                if (sb.Length <= startIndex + i)
                 {
                     return ch;
                 }
-                ch[i] = sb[i];
+                ch[i] = sb[startIndex + i];
             }
             return ch;
         }
@@ -418,11 +418,11 @@ namespace utls
             int Length = endIndex - startIndex;
             for (int i = 0; i < Length; i++)
             {
-                if (sb.Length <= i || output.Length <= i)
+                if (sb.Length <= startIndex + i || output.Length <= i)
                 {
                     return;
                 }
-                output[i] = sb[i];
+                output[i] = sb[startIndex + i];
             }
         }
 

@@ -106,7 +106,7 @@ namespace utls
                 list.RemoveAt(index);
                 size--;
             }
-            return index == -1;
+            return index != -1;
         }
 
         public bool Remove(T2 t2)
@@ -117,7 +117,7 @@ namespace utls
                 list.RemoveAt(index);
                 size--;
             }
-            return index == -1;
+            return index != -1;
         }
 
         /// <summary>

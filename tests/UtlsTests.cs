@@ -1,0 +1,110 @@
+// Tests of the utls library and of the data tables' editing calls that the editor makes.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using utls;
+using Xunit;
+
+public class UtlsTests
+{
+    /// <summary>A fresh copy of a shipped table, so the edits never reach the loaded asset.</summary>
+    static T Table<T>(string path) where T : ScriptableObject
+    {
+        var table = ScriptableObject.CreateInstance<T>();
+        JsonUtility.FromJsonOverwrite(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json")), table);
+        return table;
+    }
+
+    [Fact]
+    public void MStringBuildsAndComparesTextWithNumbers()
+    {
+        var text = new MString();
+        text.Append("Gold ");
+        text.Append_Int(99999999);
+        Assert.Equal("Gold 99999999", text.ToString());
+        Assert.Equal("9999", new string(text.SubChar(5, 9)));
+        Assert.Equal(99999999, text.SubInt(5, 8));
+        // Compare reads up to the '\0' that ToStringNonAlloc appends under Unity.
+        text.Append((char)0);
+        Assert.True(text.Compare("Gold 99999999\0"));
+        Assert.False(text.Compare("Gold 9999999\0"));
+        text.ClearAppend_Int(-305);
+        Assert.Equal("-305", text.ToString());
+    }
+
+    [Fact]
+    public void BinaryTreeFindsWhatWasAddedUnderNamesSharingAFirstLetter()
+    {
+        var tree = new MBinaryTreeString<int>();
+        string[] names = { "Bow", "Axe", "Sword", "Armor", "Cape", "Arrow", "Spear" };
+        for (int i = 0; i < names.Length; i++)
+            tree.Add(names[i], i);
+        for (int i = 0; i < names.Length; i++)
+        {
+            Assert.True(tree.Contains(names[i]), names[i]);
+            Assert.Equal(i, tree[names[i]]);
+        }
+        Assert.False(tree.Contains("Shield"));
+        Assert.True(tree.Remove("Axe"));
+        Assert.False(tree.Contains("Axe"));
+        Assert.Equal(5, tree["Arrow"]);
+        Assert.Equal(3, tree["Armor"]);
+    }
+
+    [Fact]
+    public void PairListRemoveTellsWhetherItRemoved()
+    {
+        var pairs = new PairList<string, int>();
+        pairs.Add("Slime", 40);
+        pairs.Add("Bat", 25);
+        Assert.True(pairs.Remove("Slime"));
+        Assert.False(pairs.Remove("Slime"));
+        Assert.False(pairs.Remove(40));
+        Assert.True(pairs.Remove(25));
+        Assert.Equal(0, pairs.size);
+    }
+
+    static string Rows(UnitDataObject table, UnitBase unit)
+    {
+        var drop = table.GetDropData(unit);
+        var skill = table.GetSkillData(unit).Value;
+        return string.Join("/", drop.DataID, drop.Chance, drop.Exp, drop.StrengthenMax, skill.m_ID, skill.m_Level,
+            table.GetSwitchImage(unit).GetContent.Count);
+    }
+
+    [Fact]
+    public void CopyingAnEnemyKeepsTheOtherRowsAndGivesTheCopyTheSourcesRows()
+    {
+        var table = Table<UnitDataObject>(UnitDataObject.EnemyPath);
+        var enemies = table.UnitData.ToList();
+        var rows = enemies.Select(e => Rows(table, e)).ToList();
+        var source = enemies[5];
+
+        table.CopyUnit(UnitType.Enemy, source);
+
+        var copy = table.UnitData[6];
+        Assert.Equal(enemies.Count + 1, table.UnitData.Count);
+        Assert.DoesNotContain(copy, enemies);
+        Assert.NotEqual(source.ID, copy.ID);
+        Assert.Equal(source.OriName, copy.OriName);
+        Assert.Equal(rows[5], Rows(table, copy));
+        for (int i = 0; i < enemies.Count; i++)
+            Assert.Equal(rows[i], Rows(table, enemies[i]));
+    }
+
+    [Fact]
+    public void AddingALanguageKeyGivesEveryLanguageAValue()
+    {
+        var table = Table<LanguageDataObject>(LanguageDataObject.Path);
+        table.AddKey();
+        var row = table.LanguageData.Last();
+        Assert.Equal(table.LanguageType.Count, row.Value.Count);
+        row.Key = "Test_Key";
+        for (int i = 0; i < row.Value.Count; i++)
+            row.Value[i] = "Text " + table.LanguageType[i];
+        table.LoadLanguage();
+        foreach (var language in table.LanguageType)
+            Assert.Equal("Text " + language, table.GetLanguageValue(language, "Test_Key"));
+    }
+}
