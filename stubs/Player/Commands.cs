@@ -27,7 +27,7 @@ public static class Commands
                 error = With<Component>(root, parts[1], go => go.GetComponent<UIButton>() ?? go.GetComponent<UIToggle>() ?? (Component)go.GetComponent<UIEventListener>(), c =>
                 {
                     if (c is UIButton b) b.Click();
-                    else if (c is UIToggle t) t.value = !t.value;
+                    else if (c is UIToggle t) t.Click();
                     else if (c is UIEventListener l)
                     {
                         l.onPress?.Invoke(l.gameObject, true);
@@ -37,7 +37,7 @@ public static class Commands
                 });
                 break;
             case "toggle":
-                error = With<UIToggle>(root, parts[1], go => go.GetComponent<UIToggle>(), t => t.value = !t.value);
+                error = With<UIToggle>(root, parts[1], go => go.GetComponent<UIToggle>(), t => t.Click());
                 break;
             case "slide":
                 if (parts.Length < 3 || !float.TryParse(parts[2], NumberStyles.Float, CultureInfo.InvariantCulture, out float v)) return "slide PATH VALUE";

@@ -24,7 +24,7 @@ public static class ScreenPrinter
     static IEnumerable<string> Describe(GameObject go)
     {
         var button = go.GetComponent<UIButton>();
-        if (button != null) yield return "Button" + (button.isEnabled ? "" : "  disabled");
+        if (button != null) yield return "Button" + (button.isEnabled ? "" : "  disabled") + (button.state == UIButtonColor.State.Hover ? "  hover" : "");
         var toggle = go.GetComponent<UIToggle>();
         if (toggle != null) yield return "Toggle  " + (toggle.value ? "on" : "off");
         var slider = go.GetComponent<UIProgressBar>();
@@ -39,10 +39,12 @@ public static class ScreenPrinter
         if (texture != null) yield return "Texture  " + (texture.mainTexture == null ? "-" : texture.mainTexture.name);
     }
 
-    /// <summary>Active objects under t, depth first, in hierarchy order.</summary>
+    /// <summary>Active objects under t, depth first, in hierarchy order; an object parked off screen (further from
+    /// its parent than the 1280x720 screen is wide or high) is not shown, with its children.</summary>
     public static IEnumerable<GameObject> Walk(Transform t)
     {
         if (!t.gameObject.activeInHierarchy) yield break;
+        if (Mathf.Abs(t.localPosition.x) > 1280f || Mathf.Abs(t.localPosition.y) > 720f) yield break;
         yield return t.gameObject;
         for (int i = 0; i < t.childCount; i++)
             foreach (var go in Walk(t.GetChild(i))) yield return go;
@@ -51,7 +53,20 @@ public static class ScreenPrinter
     public static string PathOf(GameObject go, GameObject root)
     {
         var parts = new List<string>();
-        for (var t = go.transform; t != null && t != root.transform; t = t.parent) parts.Insert(0, t.name);
+        for (var t = go.transform; t != null && t != root.transform; t = t.parent) parts.Insert(0, t.name + Nth(t));
         return string.Join("/", parts);
+    }
+
+    /// <summary>"#n" for the n-th (n from 2) shown sibling of the same name, so each row of a list has its own path.</summary>
+    static string Nth(Transform t)
+    {
+        if (t.parent == null) return "";
+        int n = 1;
+        for (int i = 0, count = t.GetSiblingIndex(); i < count; i++)
+        {
+            var s = t.parent.GetChild(i);
+            if (s.name == t.name && s.gameObject.activeInHierarchy) n++;
+        }
+        return n > 1 ? "#" + n : "";
     }
 }

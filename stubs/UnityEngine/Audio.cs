@@ -117,7 +117,7 @@ namespace UnityEngine
 			if (delay <= 0f) Announce(clip);
 		}
 
-		private static void Announce(AudioClip c) { Console.Out.WriteLine("sound: " + c.name); }
+		private void Announce(AudioClip c) { Console.Out.WriteLine("sound: " + c.name + (Mute || m_Volume <= 0.001f ? " (silent)" : "")); }
 
 		private void OnEnable()
 		{

@@ -1,4 +1,6 @@
 // Part of the engine stand-in (UnityEngine): particle systems, play state and timing only (no particles are drawn).
+using System;
+
 namespace UnityEngine
 {
 	public enum ParticleSystemStopBehavior
@@ -40,6 +42,7 @@ namespace UnityEngine
 		public void Play() { Play(true); }
 		public void Play(bool withChildren)
 		{
+			if (!m_Playing) Console.Out.WriteLine("effect: " + gameObject.name.Replace("(Clone)", ""));
 			foreach (ParticleSystem p in Targets(withChildren))
 			{
 				if (!p.m_Paused) p.m_Time = p.m_Playing ? p.m_Time : 0f;
