@@ -15,8 +15,8 @@ public class DropData : EventItem {
         Exp = data.Exp;
         Chance = data.Chance;
         DataID = data.DataID;
-        StrengthenMin = data.StrengthenMin;
         StrengthenMax = data.StrengthenMax;
+        StrengthenMin = data.StrengthenMin;
     }
 
     public int Exp {

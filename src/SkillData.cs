@@ -22,8 +22,8 @@ public class SkillData : Restrictions{
 	}
 	public SkillData (SkillData data, int levelRangeMin, int levelRangeMax, int chance) {
 		SetData(data, 1);
-		LevelRangeMin = levelRangeMin;
 		LevelRangeMax = levelRangeMax;
+		LevelRangeMin = levelRangeMin;
 		Chance = chance;
 	}
 	public SkillData (SkillData data, int level) {

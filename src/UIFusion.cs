@@ -38,6 +38,7 @@ public class UIFusion : MonoBehaviour
     private UIFusionWindow window;
 
     private bool m_AniPlaying;
+    private bool m_CloseAfterFusion;
 
     /// <summary>
     /// True only once both picks are made; the base and result slots are filled in Init and are not
@@ -192,7 +193,7 @@ public class UIFusion : MonoBehaviour
         var mercenary = window.GetMercenary;
         // When the equipment belongs to a mercenary who cannot meet the result's requirements, the
         // player must agree first; the result is then unequipped back into the save and the screen
-        // closes.
+        // closes when the animation ends.
         if (mercenary != null)
         {
             bool enoughToEquipment = Mercenary.CheckRequire(mercenary, resulEqui);
@@ -204,7 +205,7 @@ public class UIFusion : MonoBehaviour
                     EquipmentData remove = mercenary.SwitchEquipment(resulEqui.Type, null);
                     save.AddItem(remove);
                     DataManager.Save();
-                    Close();
+                    m_CloseAfterFusion = true;
                 }, null);
                 return;
             }
@@ -233,6 +234,8 @@ public class UIFusion : MonoBehaviour
             m_UIEquipmentContent[(int)ContentType.Base].SetData(baseEqui);
             m_UIEquipmentContent[(int)ContentType.Skill].SetEmpty();
             m_AniPlaying = false;
+            if (m_CloseAfterFusion)
+                Close();
         };
 
         item.Amount--;
