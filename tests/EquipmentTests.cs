@@ -241,4 +241,18 @@ public class EquipmentTests
         Assert.Contains("UIEquipmentWindow/Weapon/Replace", p.Screen);
         p.NoErrors();
     }
+
+    [Fact]
+    public void AWeaponStrengthenedToFiveGetsAClassCSkill()
+    {
+        using var p = new Play();
+        var weapon = Piece(0);
+        var result = new EquipmentData(weapon);
+        result.SetStrengthen(weapon, 5);
+
+        var skill = (SkillData)DataManager.FindIDObject(result.SpecialSkillID);
+        Assert.Equal(SkillClass.C, skill.SkillClass);
+        Assert.Equal(result.SpecialSkillID, weapon.SpecialSkillID);
+        p.NoErrors();
+    }
 }
