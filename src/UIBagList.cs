@@ -112,7 +112,8 @@ public class UIBagList : Bag
         // Full height with all three popup buttons; OnlySell shrinks from and restores to this
         // value.
         m_ButtonPopupOriHeight = m_ButtonPopupSprite.height;
-        m_ButtonPopupGrid = m_ButtonPopupSprite.GetComponentInChildren<UIGrid>();
+        // The view was just made inactive above, so the search must include inactive objects.
+        m_ButtonPopupGrid = m_ButtonPopupSprite.GetComponentInChildren<UIGrid>(true);
 
         for (int i = 0; i < (int)SelectType.Count; i++)
         {
@@ -275,7 +276,7 @@ public class UIBagList : Bag
             else
             {
                 YesModalViewWindow.ShowPopup(LocalizationUtils.
-                    Format("UnlockNeed", 7));
+                    Format("UnlockNeed", 2));
             }
         }
         else if (type == PopupType.Fusion)
