@@ -28,7 +28,8 @@ namespace UnityEngine
 	/// <summary>
 	/// Keeps a source's settings and playback state. Playback time runs on unscaled time times
 	/// pitch, as Unity's audio does; a non-looping sound stops by itself at the end of its clip.
-	/// Each sound that starts prints one line "sound: NAME" on standard output.
+	/// Each sound that starts prints one line "sound: NAME" on standard output, and one that is
+	/// stopped before its end "sound stopped: NAME".
 	/// </summary>
 	public class AudioSource : Behaviour
 	{
@@ -96,6 +97,7 @@ namespace UnityEngine
 
 		public void Stop()
 		{
+			if (m_Playing && m_Delay <= 0f && clip != null) Console.Out.WriteLine("sound stopped: " + clip.name);
 			m_Playing = false;
 			m_Paused = false;
 			m_Delay = 0f;
