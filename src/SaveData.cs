@@ -554,12 +554,13 @@ public class SaveData : ScriptableObject
             {
                 num = 2;
             }
-            // Slot 0 gets the chosen weapon template and slot 1 the first armor template; slot 2
-            // is left null. The weapon template list must therefore hold at least three entries.
+            // Slot 0 gets a copy of the chosen weapon template and slot 1 a copy of the first armor
+            // template; slot 2 is left null. The weapon template list must therefore hold at least
+            // three entries.
             EquipmentData[] array = new EquipmentData[3];
             EquipmentDataObject equipmentData = DataManager.GetEquipmentData();
-            array[0] = equipmentData.GetEquipmentData(EquipmentType.Weapon)[num];
-            array[1] = equipmentData.GetEquipmentData(EquipmentType.Armor)[0];
+            array[0] = new EquipmentData(equipmentData.GetEquipmentData(EquipmentType.Weapon)[num]);
+            array[1] = new EquipmentData(equipmentData.GetEquipmentData(EquipmentType.Armor)[0]);
             result.SetEquipment(array);
             m_Mercenary.Add(result);
         }

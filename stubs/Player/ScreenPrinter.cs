@@ -1,4 +1,4 @@
-// Host stand-in: prints the screen — every active widget under the UI root, in drawing order.
+// Host stand-in: prints the screen — every active widget under the UI root, in drawing order (a disabled widget is not drawn).
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -32,11 +32,11 @@ public static class ScreenPrinter
         var popup = go.GetComponent<UIPopupList>();
         if (popup != null) yield return "PopupList  " + popup.value + "  [" + string.Join(" | ", popup.items) + "]";
         var label = go.GetComponent<UILabel>();
-        if (label != null) yield return "Label  \"" + (label.text ?? "").Replace("\n", "\\n") + "\"";
+        if (label != null && label.enabled) yield return "Label  \"" + (label.text ?? "").Replace("\n", "\\n") + "\"";
         var sprite = go.GetComponent<UISprite>();
-        if (sprite != null) yield return "Sprite  " + sprite.spriteName;
+        if (sprite != null && sprite.enabled) yield return "Sprite  " + sprite.spriteName;
         var texture = go.GetComponent<UITexture>();
-        if (texture != null) yield return "Texture  " + (texture.mainTexture == null ? "-" : texture.mainTexture.name);
+        if (texture != null && texture.enabled) yield return "Texture  " + (texture.mainTexture == null ? "-" : texture.mainTexture.name);
     }
 
     /// <summary>Active objects under t, depth first, in hierarchy order; an object parked off screen (further from
