@@ -30,7 +30,7 @@ public static class ScreenPrinter
         var slider = go.GetComponent<UIProgressBar>();
         if (slider != null) yield return "Slider  " + slider.value.ToString("0.00", CultureInfo.InvariantCulture);
         var popup = go.GetComponent<UIPopupList>();
-        if (popup != null) yield return "PopupList  " + popup.value + "  [" + string.Join(" | ", popup.items) + "]";
+        if (popup != null) yield return "PopupList  " + popup.GetDisplayText(popup.value) + "  [" + string.Join(" | ", popup.items.Select(popup.GetDisplayText)) + "]";
         var label = go.GetComponent<UILabel>();
         if (label != null && label.enabled) yield return "Label  \"" + (label.text ?? "").Replace("\n", "\\n") + "\"";
         var sprite = go.GetComponent<UISprite>();
