@@ -17,6 +17,7 @@ public static class Localization
 		mLanguage = languageName;
 		mDictionary = dictionary ?? new Dictionary<string, string>();
 		mReplacement.Clear();
+		UILocalize.LocalizeAll();
 	}
 
 	// The text of a key, or the key itself when it is missing.
