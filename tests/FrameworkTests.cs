@@ -43,4 +43,19 @@ public class FrameworkTests
             p.NoErrors();
         }
     }
+
+    [Fact]
+    public void TheExitButtonAsksThenQuits()
+    {
+        using (var p = new Play())
+        {
+            p.Do("click Exit");
+            Assert.Contains(Localization.Get("QuitGame"), p.Screen);
+            Assert.False(Application.quitRequested);
+            p.Do("click Yes");
+            Assert.True(Application.quitRequested);
+            Application.quitRequested = false;
+            p.NoErrors();
+        }
+    }
 }

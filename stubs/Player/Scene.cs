@@ -1,4 +1,5 @@
-// Host stand-in: what the game's first scene holds — the NGUI root and the Fighting object that boots the game.
+// Host stand-in: what the game's first scene holds — the NGUI root, the Fighting object that boots the game, and an
+// exit button joined to Fighting.OnExit.
 using System.Reflection;
 using UnityEngine;
 
@@ -14,6 +15,10 @@ public static class Scene
         root.AddComponent<UIPanel>();
         var fighting = new GameObject("Fighting").AddComponent<Fighting>();
         typeof(Fighting).GetField("m_UiRoot", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(fighting, uiRoot);
+        // the scene's exit button (a back key on a device) is joined to Fighting.OnExit
+        var exit = NGUITools.AddChild(root);
+        exit.name = "Exit";
+        exit.AddComponent<UIButton>().onClick.Add(new EventDelegate(fighting, "OnExit"));
         return root;
     }
 }
