@@ -13,21 +13,12 @@ public class StartTests
     }
 
     [Fact]
-    public void BootShowsTheTitle()
+    public void FirstLaunchTitleLeadsToTheLanguagesAndAPickOpensTheMenuOnTeam()
     {
         using (var p = new Play())
         {
             Assert.Contains("UIHomePageWindow/Start  Button", p.Screen);
             Assert.DoesNotContain("UIMenuWindow", p.Screen);
-            p.NoErrors();
-        }
-    }
-
-    [Fact]
-    public void FirstLaunchTitleLeadsToTheLanguagesAndAPickOpensTheMenuOnTeam()
-    {
-        using (var p = new Play())
-        {
             p.Do("click Start");
             Assert.Contains("UILanguageWindow/Language1/Label  Label  \"English\"", p.Screen);
             Assert.Contains("UILanguageWindow/Language2/Label  Label  \"Deutsch\"", p.Screen);
