@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -35,7 +34,7 @@ namespace UnityEngine
             if (!clone.m_IsAsset)
             {
                 PlayerLoop.SetAssetKind(clone, false);
-                PlayerLoop.HierarchyChanged(clone, false);
+                PlayerLoop.HierarchyChanged(clone);
             }
             return original is Component oc ? (Object)map[oc] : clone;
         }
@@ -53,7 +52,7 @@ namespace UnityEngine
             foreach (var c in src.m_Components)
             {
                 if (c is Transform || c.m_Destroyed) continue;
-                var copy = dst.AddComponentSilently(c.GetType(), New(c.GetType()) as Component);
+                var copy = dst.AddComponentSilently(c.GetType(), UnitySerialization.CreateDefault(c.GetType()) as Component);
                 map[c] = copy;
             }
             foreach (var child in st.m_Children)
@@ -66,37 +65,12 @@ namespace UnityEngine
             return dst;
         }
 
-        static object New(Type t)
-        {
-            if (t.IsValueType) return Activator.CreateInstance(t);
-            return t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-                ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
-        }
-
-        /// <summary>The fields that Unity serializes: public ones, and others marked [SerializeField].</summary>
-        internal static IEnumerable<FieldInfo> SerializedFields(Type type)
-        {
-            for (var t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    if ((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && IsSerializable(f.FieldType)) yield return f;
-                }
-        }
-
-        internal static bool IsSerializable(Type t)
-        {
-            if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializable(t.GetElementType());
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
-            if (t.IsGenericType) return false;
-            return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)
-                || (t.IsValueType && t.Namespace == "UnityEngine") || t.IsDefined(typeof(SerializableAttribute), false);
-        }
-
+        /// <summary>Copies the fields that Unity serializes (JsonUtility's rule), references to Objects included.</summary>
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
         {
-            foreach (var f in SerializedFields(src.GetType()))
-                f.SetValue(dst, CopyValue(f.GetValue(src), f.FieldType, map));
+            for (var t = src.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (UnitySerialization.IsSerializedField(f, true)) f.SetValue(dst, CopyValue(f.GetValue(src), f.FieldType, map));
         }
 
         static object CopyValue(object v, Type type, Dictionary<Object, Object> map)
@@ -120,7 +94,7 @@ namespace UnityEngine
                 return list;
             }
             if (t.Namespace == "UnityEngine" && t.IsValueType) return v;
-            var obj = New(t);
+            var obj = UnitySerialization.CreateDefault(t);
             CopyFields(v, obj, map);
             return obj;
         }

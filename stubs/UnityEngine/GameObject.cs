@@ -125,9 +125,8 @@ namespace UnityEngine
         public void SetActive(bool value)
         {
             if (m_ActiveSelf == value) return;
-            bool was = activeInHierarchy;
             m_ActiveSelf = value;
-            PlayerLoop.HierarchyChanged(this, was);
+            PlayerLoop.HierarchyChanged(this);
         }
 
         /// <summary>Finds an active GameObject by name, or by a path such as "A/B".</summary>

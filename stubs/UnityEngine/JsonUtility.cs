@@ -136,11 +136,19 @@ namespace UnityEngine
 			return IsCustom(t);
 		}
 
-		public static bool IsSerializedField(FieldInfo f)
+		/// <summary>withReferences: also fields that refer to UnityEngine.Objects, which Instantiate copies and JSON leaves out.</summary>
+		public static bool IsSerializedField(FieldInfo f, bool withReferences = false)
 		{
 			if (f.IsStatic || f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
 			if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) return false;
-			return IsSerializable(f.FieldType);
+			return IsSerializable(f.FieldType) || (withReferences && IsReference(f.FieldType));
+		}
+
+		private static bool IsReference(Type t)
+		{
+			Type element = ElementType(t);
+			if (element != null) return (!t.IsArray || t.GetArrayRank() == 1) && typeof(Object).IsAssignableFrom(element);
+			return typeof(Object).IsAssignableFrom(t);
 		}
 
 		/// <summary>True for UnityEngine.Object and the engine's own classes under it, whose fields are not data.</summary>

@@ -121,14 +121,14 @@ namespace UnityEngine
         }
 
         /// <summary>Brings Awake/OnEnable/OnDisable in line with the active flags of a subtree.</summary>
-        internal static void HierarchyChanged(GameObject go, bool wasActive)
+        internal static void HierarchyChanged(GameObject go)
         {
             if (go.m_IsAsset || go.m_Destroyed) return;
             foreach (var c in go.m_Components.ToArray())
             {
                 if (go.activeInHierarchy) Activate(c); else Deactivate(c);
             }
-            foreach (var child in go.transform.m_Children.ToArray()) HierarchyChanged(child.gameObject, wasActive);
+            foreach (var child in go.transform.m_Children.ToArray()) HierarchyChanged(child.gameObject);
         }
 
         internal static void Activate(Component c)

@@ -61,7 +61,6 @@ namespace UnityEngine
             if (p == m_Parent) return;
             for (var t = p; t != null; t = t.m_Parent) if (t == this) return;
             var go = gameObject;
-            bool was = go.activeInHierarchy;
             var world = position;
             if (m_Parent != null) m_Parent.m_Children.Remove(this);
             else PlayerLoop.RemoveRoot(go);
@@ -74,7 +73,7 @@ namespace UnityEngine
             }
             else if (!go.m_IsAsset) PlayerLoop.AddRoot(go);
             if (worldPositionStays) position = world;
-            PlayerLoop.HierarchyChanged(go, was);
+            PlayerLoop.HierarchyChanged(go);
         }
 
         public Transform Find(string path)
