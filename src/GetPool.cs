@@ -13,7 +13,6 @@ public static class GetPool<T> where T : MonoBehaviour
     private const string m_TemplateFolder = "UILocal/Prefabs/";
 
     private static Dictionary<string, List<T>> m_Free = new Dictionary<string, List<T>>();
-    private static Dictionary<string, GameObject> m_Templates = new Dictionary<string, GameObject>();
     /// <summary>
     /// The pool each object was made for, by instance id, so ReturnToPool puts it back there.
     /// </summary>
@@ -174,13 +173,8 @@ public static class GetPool<T> where T : MonoBehaviour
 
     private static GameObject GetTemplate(string key)
     {
-        GameObject template;
-        if (m_Templates.TryGetValue(key, out template) && template != null)
-        {
-            return template;
-        }
-
-        template = Resources.Load<GameObject>(key);
+        // Resources keeps each loaded template, so it is not cached here too.
+        GameObject template = Resources.Load<GameObject>(key);
         if (template == null)
         {
             // Logged once per template; each later Get just returns null.
@@ -190,7 +184,6 @@ public static class GetPool<T> where T : MonoBehaviour
             }
             return null;
         }
-        m_Templates[key] = template;
         return template;
     }
 
