@@ -1,5 +1,7 @@
 // Tests of the utls library and of the data tables' editing calls that the editor makes.
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -34,6 +36,24 @@ public class UtlsTests
     }
 
     [Fact]
+    public void CurvesAndListsParseTheSameUnderEveryCulture()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var expected = new[] { new KeyValuePair<float, float>(0.5f, 1.25f) };
+            Assert.Equal(expected, MString.ParseCurve("(0.5,1.25)"));
+            var filled = new List<KeyValuePair<float, float>>();
+            MString.ParseCurve("(0.5,1.25)", filled);
+            Assert.Equal(expected, filled);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
+        Assert.Equal(new[] { "a" }, MString.ParseJsonToList("[a]"));
+        Assert.Empty(MString.ParseJsonToList("[]"));
+    }
+
+    [Fact]
     public void BinaryTreeFindsWhatWasAddedUnderNamesSharingAFirstLetter()
     {
         var tree = new MBinaryTreeString<int>();
@@ -46,6 +66,8 @@ public class UtlsTests
             Assert.Equal(i, tree[names[i]]);
         }
         Assert.False(tree.Contains("Shield"));
+        tree["Spear"] = 10;
+        Assert.Equal(10, tree["Spear"]);
         Assert.True(tree.Remove("Axe"));
         Assert.False(tree.Contains("Axe"));
         Assert.Equal(5, tree["Arrow"]);

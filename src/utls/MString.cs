@@ -10,6 +10,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Reflection;
 using Random = UnityEngine.Random;
@@ -655,9 +656,9 @@ namespace utls
             }
             else
             {
-                // With no commas, the body is added only when it spans at least two characters, so
-                // "[]" gives an empty list and "[ab]" gives "ab".
-                if (endword - startword > 2)
+                // With no commas, the body is added only when it holds at least one character, so
+                // "[]" gives an empty list and "[a]" gives "a".
+                if (endword - startword > 1)
                     output.Add(json.Substring(startword + 1, endword - (startword + 1)));
             }
             return output;
@@ -701,7 +702,7 @@ namespace utls
 
                     case CurveParseMarkType.EndKey:
                         {
-                            if (!float.TryParse(temp.ToString(), out key))
+                            if (!float.TryParse(temp.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out key))
                                 Debug.LogWarning("ParseShakeCurve warning: key is not float! so this curve key would be ignore!");
                             temp.Clear();
                         }
@@ -709,7 +710,7 @@ namespace utls
 
                     case CurveParseMarkType.EndValue:
                         {
-                            if (!float.TryParse(temp.ToString(), out value))
+                            if (!float.TryParse(temp.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out value))
                                 Debug.LogWarning("ParseShakeCurve warning: value is not float! so this curve key would be ignore!");
 
                             KeyValuePair<float, float> pair = new KeyValuePair<float, float>(key, value);
@@ -753,7 +754,7 @@ namespace utls
 
                     case CurveParseMarkType.EndKey:
                         {
-                            if (!float.TryParse(temp.ToString(), out key))
+                            if (!float.TryParse(temp.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out key))
                                 Debug.LogWarning("ParseShakeCurve warning: key is not float! so this curve key would be ignore!");
                             temp.Clear();
                         }
@@ -761,7 +762,7 @@ namespace utls
 
                     case CurveParseMarkType.EndValue:
                         {
-                            if (!float.TryParse(temp.ToString(), out value))
+                            if (!float.TryParse(temp.ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out value))
                                 Debug.LogWarning("ParseShakeCurve warning: value is not float! so this curve key would be ignore!");
 
                             KeyValuePair<float, float> pair = new KeyValuePair<float, float>(key, value);
