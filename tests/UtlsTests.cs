@@ -26,6 +26,9 @@ public class UtlsTests
         text.Append_Int(99999999);
         Assert.Equal("Gold 99999999", text.ToString());
         Assert.Equal("9999", new string(text.SubChar(5, 9)));
+        var output = new char[2];
+        text.SubChar(4, 6, output);
+        Assert.Equal(" 9", new string(output));
         Assert.Equal(99999999, text.SubInt(5, 8));
         // Compare reads up to the '\0' that ToStringNonAlloc appends under Unity.
         text.Append((char)0);
