@@ -451,12 +451,11 @@ public class FightingData
                 }
             }
             var enemyGroupObject = m_RandomMachine.Get(count, RandomMachine.Type.Normal);
-            // If no normal group qualifies for this floor, the count becomes exactly one battle.
-            // That battle can only be the boss, so the floor needs a boss group or indexing the
-            // empty result fails.
+            // If no normal group is drawn for this floor (none qualifies, or it rolled no
+            // battles), the floor has just its boss battle, or no battle without a boss.
             if (enemyGroupObject.Length == 0)
             {
-                battleRange[floorCount] = count = 1;
+                battleRange[floorCount] = count = bossGroup != null ? 1 : 0;
             }
             for (int i = 0; i < count; ++i)
             {

@@ -237,8 +237,12 @@ public class FightingProcess
 
     public bool IsWin()
     {
-        // Only the last recorded fight counts. The party wins unless every mercenary in it died,
-        // and the list must not be empty.
+        // Only the last recorded fight counts. The party wins unless every mercenary in it died;
+        // a run with no fight is a win.
+        if (m_MercenarySurvive.Count == 0)
+        {
+            return true;
+        }
         MercenarySurvive.Type[] types = m_MercenarySurvive[m_MercenarySurvive.Count - 1].m_Survive;
         int count = types.Length;
         int totalDeath = 0;

@@ -264,6 +264,29 @@ public class ExpeditionTests
                 Assert.False(save.ReturnUpgrade(log));
             }
             Assert.True(wins > 0 && losses > 0);
+
+            // A stage whose floors may roll no battle: the first floor (no boss) has none and is a
+            // win; the third still meets its boss.
+            var first = stages[0];
+            int min = first.BattleRangeMin, max = first.BattleRangeMax;
+            first.BattleRangeMin = first.BattleRangeMax = 0;
+            try
+            {
+                foreach (int floor in new[] { 1, 3 })
+                {
+                    var run = DataManager.GetFighting().FightingStart(new List<Mercenary> { mercenary }, first.StageName, floor, 0, null);
+                    while (run.MoveNext()) { }
+                    var log = save.GetSetOffLog[0];
+                    Assert.Equal(floor == 3 ? 1 : 0, log.GetLogRecords.EncounterType.Count(t => t == EncounterType.Battle));
+                    Assert.True(floor == 3 || log.GetLogRecords.FightingProcess.IsWin());
+                    Assert.True(save.ReturnUpgrade(log));
+                }
+            }
+            finally
+            {
+                first.BattleRangeMax = max;
+                first.BattleRangeMin = min;
+            }
             Assert.False(mercenary.Explore);
             p.NoErrors();
         }
