@@ -269,7 +269,8 @@ public class ExpeditionTests
             // win; the third still meets its boss.
             var first = stages[0];
             int min = first.BattleRangeMin, max = first.BattleRangeMax;
-            first.BattleRangeMin = first.BattleRangeMax = 0;
+            first.BattleRangeMin = 0;
+            first.BattleRangeMax = 0;
             try
             {
                 foreach (int floor in new[] { 1, 3 })
