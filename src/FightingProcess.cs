@@ -146,8 +146,7 @@ public class FightingProcess
         {
             m_MercenaryImageName[i] = mer[i].ImageName;
             EquipmentData equipment = mer[i].GetEquipment(EquipmentType.Weapon);
-            // Mercenaries with no weapon keep a null ID here, and IsSpecial then reads that null
-            // ID through Contains.
+            // Mercenaries with no weapon keep a null ID here, which IsSpecial leaves as it is.
             if (equipment != null && equipment.IsNull == false)
             {
                 string id = equipment.ID;
@@ -222,7 +221,7 @@ public class FightingProcess
     private bool IsSpecial(ref string weaponID)
     {
         bool special = false;
-        if (weaponID.Contains(SpecialMark))
+        if (weaponID != null && weaponID.Contains(SpecialMark))
         {
             weaponID = weaponID.Replace(SpecialMark, string.Empty);
             special = true;

@@ -214,6 +214,17 @@ public class ExpeditionTests
             p.Do("click UIFightingWindow/Back");
             Assert.Contains("UICombatRecordWindow", p.Screen);
             Assert.DoesNotContain("UIFightingPlayWindow", p.Screen);
+
+            // A mercenary without a weapon plays back empty-handed.
+            mercenary.SwitchEquipment(EquipmentType.Weapon, null);
+            run = DataManager.GetFighting().FightingStart(new List<Mercenary> { mercenary }, FirstStage, 1, 0, null);
+            while (run.MoveNext()) { }
+            save.ReturnUpgrade(save.GetSetOffLog[0]);
+            CloseMessages(p);
+            p.Do("click UICombatRecordWindow/Back");
+            p.Do("click Past");
+            p.Do("click UICombatRecordLog#2");
+            Assert.Contains("Front/Mercenaries/UnitImage/Weapon  Texture  -", p.Screen);
             p.NoErrors();
         }
     }
