@@ -91,7 +91,7 @@ public class UnitDataObject : ScriptableObject {
     public void RemoveData(UnitBase unit) {
         int index = UnitDataIndex(unit);
         if (index != -1) {
-            m_UnitData.Remove(unit);
+            m_UnitData.RemoveAt(index);
             // In the mercenary asset the parallel lists are empty, so the failure is caught and
             // only the unit is removed.
             try {

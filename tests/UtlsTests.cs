@@ -74,7 +74,7 @@ public class UtlsTests
     }
 
     [Fact]
-    public void CopyingAnEnemyKeepsTheOtherRowsAndGivesTheCopyTheSourcesRows()
+    public void CopyingOrRemovingAnEnemyKeepsTheOtherRowsInStep()
     {
         var table = Table<UnitDataObject>(UnitDataObject.EnemyPath);
         var enemies = table.UnitData.ToList();
@@ -91,6 +91,20 @@ public class UtlsTests
         Assert.Equal(rows[5], Rows(table, copy));
         for (int i = 0; i < enemies.Count; i++)
             Assert.Equal(rows[i], Rows(table, enemies[i]));
+
+        // A stage's copy of an enemy is found by its ID: removing it takes the loaded enemy and
+        // its rows (on a table that holds the loaded enemies, so the loaded asset stays whole).
+        var loaded = UnitDataObject.Instance(UnitType.Enemy).UnitData;
+        table = Table<UnitDataObject>(UnitDataObject.EnemyPath);
+        table.UnitData.Clear();
+        table.UnitData.AddRange(loaded);
+        var bat = DataManager.GetStageData().m_StageData[0].GetEnemyGroup[1].GetEnemys[0];
+        Assert.Equal(loaded[1].ID, bat.ID);
+        table.RemoveData(bat);
+        Assert.Equal(loaded.Count - 1, table.UnitData.Count);
+        Assert.DoesNotContain(loaded[1], table.UnitData);
+        for (int i = 0; i < loaded.Count; i++)
+            if (i != 1) Assert.Equal(rows[i], Rows(table, loaded[i]));
     }
 
     [Fact]
