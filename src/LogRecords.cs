@@ -105,7 +105,7 @@ public struct LogRecords
     {
         get
         {
-            return string.IsNullOrEmpty(this.StageFullName);
+            return m_FightingProcess == null || string.IsNullOrEmpty(m_FightingProcess.StageName);
         }
     }
     /// <summary> 重置冒险纪录 </summary>

@@ -195,6 +195,10 @@ public class ExpeditionTests
 
             p.Do("click Past");
             Assert.Contains("UICombatRecordLog/Icon  Sprite  Icon_Win", p.Screen);
+            var record = save.GetLogRecords[0];
+            Assert.False(record.IsNull);
+            record.Reset();
+            Assert.True(record.IsNull);
             p.Do("click UICombatRecordLog");
             int steps = save.GetLogRecords[0].Time.Length;
             Assert.Contains("UIFightingLog#" + steps + "/Event", p.Screen);
