@@ -373,6 +373,7 @@ public class FightingData
     {
         m_Difficulty = difficulty;
         List<StageData> dataList = DataManager.GetStageData().m_StageData;
+        m_StageData = null;
         foreach (StageData node in dataList)
         {
             if (node.StageName == stageName)
@@ -381,8 +382,8 @@ public class FightingData
                 break;
             }
         }
-        // If no stage name matches, m_StageData stays as it was, so a stage loaded by an earlier
-        // call on this instance would get through this check.
+        // If no stage name matches, m_StageData stays null, even after an earlier call on this
+        // instance loaded a stage.
         if (m_StageData == null)
         {
             Debug.LogError("StageNameError : " + stageName);
