@@ -406,9 +406,9 @@ public class FightingData
         #endregion
         #region 產生事件
         List<EventData> eventDatas = m_StageData.GetEventData;
+        m_EventData = new List<EventData>(eventTotal);
         if (eventDatas.Count > 0)
         {
-            m_EventData = new List<EventData>(eventTotal);
             m_RandomMachine.Reset();
             for (int i = 0, count = eventDatas.Count; i < count; ++i)
             {
