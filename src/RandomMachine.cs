@@ -17,7 +17,7 @@ public class RandomMachine
 
     /// <summary>
     /// ThreadStatic gives each thread its own cache, but the initializer runs only on the first
-    /// thread, so on other threads _cache stays null.
+    /// thread, so on other threads _cache starts null and Release creates it.
     /// </summary>
     [System.ThreadStatic]
     static List<RandomMachine> _cache = new List<RandomMachine>(10);
@@ -26,7 +26,7 @@ public class RandomMachine
     /// </summary>
     public static RandomMachine Acquire()
     {
-        if (_cache.Count > 0)
+        if (_cache != null && _cache.Count > 0)
         {
             var i = _cache[0];
             _cache.RemoveAt(0);
@@ -42,6 +42,7 @@ public class RandomMachine
         if (rm == null) return;
         // Reset drops every entry so a reused machine starts empty.
         rm.Reset();
+        if (_cache == null) _cache = new List<RandomMachine>(10);
         _cache.Add(rm);
     }
 
