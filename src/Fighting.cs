@@ -610,7 +610,7 @@ public partial class Fighting : MonoBehaviour {
                 UseSkill useSkill = (UseSkill)attackSkill;
                 // Checked before damage is applied; later skills use it to act only on a target
                 // that survives.
-                bool isSurvive = target.Hp >= attackDamage;
+                bool isSurvive = target.Hp > attackDamage;
 
                 string s_SkillType = Localization.Get(useSkill.m_SkillType.ToString(), true);
                 string s_StartUp = Localization.Get("StartUp", true);
