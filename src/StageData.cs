@@ -75,7 +75,7 @@ public class StageData {
 		if (time.Length != 3) {
 			return;
 		}
-				if (time [0] == m_StageLength.Hours && time [1] == m_StageLength.Minutes && time [2] == m_StageLength.Seconds) {
+				if (time [0] == GetStageLength.Hours && time [1] == GetStageLength.Minutes && time [2] == GetStageLength.Seconds) {
 						return;
 				}
 				for (int vCount = 0, vLength = time.Length; vCount < vLength; vCount++) {
