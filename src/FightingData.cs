@@ -279,6 +279,10 @@ public class FightingData
                 }
             }
         }
+        // A unit killed after its own turn is not counted above, so each side is looked at again
+        // when the round ends: a side with no living unit left comes back false.
+        enemyDeath = m_ActionOrder.Exists(x => x.m_Unit is Enemy && !x.m_Unit.IsDeath);
+        mercenaryDeath = m_ActionOrder.Exists(x => x.m_Unit is Mercenary && !x.m_Unit.IsDeath);
     }
     #region 紀錄文
 
