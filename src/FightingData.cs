@@ -204,15 +204,16 @@ public class FightingData
                 m_ActionOrder.Add(Data);
             }
         };
-        // Enemies are added before mercenaries. When action costs tie, this order decides who acts
-        // first, as long as the sort keeps equal elements in place.
+        // Enemies are added before mercenaries, and they act first when action costs tie.
         Add(enemy);
         Add(m_Mercenary);
-        // Sorts ascending, so the unit with the lowest ActionCost acts first.
+        // Sorts ascending, so the unit with the lowest ActionCost acts first. List.Sort does not
+        // keep equal elements in place, so a tie puts the enemy first itself.
         m_ActionOrder.Sort(
             (ActionOrder x, ActionOrder y) =>
             {
-                return x.m_ActionCost.CompareTo(y.m_ActionCost);
+                int order = x.m_ActionCost.CompareTo(y.m_ActionCost);
+                return order != 0 ? order : (y.m_Unit is Enemy).CompareTo(x.m_Unit is Enemy);
             }
         );
     }
