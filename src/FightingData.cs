@@ -204,15 +204,16 @@ public class FightingData
                 m_ActionOrder.Add(Data);
             }
         };
-        // Enemies are added before mercenaries. When action costs tie, this order decides who acts
-        // first, as long as the sort keeps equal elements in place.
+        // Enemies are added before mercenaries, and they act first when action costs tie.
         Add(enemy);
         Add(m_Mercenary);
-        // Sorts ascending, so the unit with the lowest ActionCost acts first.
+        // Sorts ascending, so the unit with the lowest ActionCost acts first. List.Sort does not
+        // keep equal elements in place, so a tie puts the enemy first itself.
         m_ActionOrder.Sort(
             (ActionOrder x, ActionOrder y) =>
             {
-                return x.m_ActionCost.CompareTo(y.m_ActionCost);
+                int order = x.m_ActionCost.CompareTo(y.m_ActionCost);
+                return order != 0 ? order : (y.m_Unit is Enemy).CompareTo(x.m_Unit is Enemy);
             }
         );
     }
@@ -279,6 +280,10 @@ public class FightingData
                 }
             }
         }
+        // A unit killed after its own turn is not counted above, so each side is looked at again
+        // when the round ends: a side with no living unit left comes back false.
+        enemyDeath = m_ActionOrder.Exists(x => x.m_Unit is Enemy && !x.m_Unit.IsDeath);
+        mercenaryDeath = m_ActionOrder.Exists(x => x.m_Unit is Mercenary && !x.m_Unit.IsDeath);
     }
     #region 紀錄文
 
@@ -373,6 +378,7 @@ public class FightingData
     {
         m_Difficulty = difficulty;
         List<StageData> dataList = DataManager.GetStageData().m_StageData;
+        m_StageData = null;
         foreach (StageData node in dataList)
         {
             if (node.StageName == stageName)
@@ -381,8 +387,8 @@ public class FightingData
                 break;
             }
         }
-        // If no stage name matches, m_StageData stays as it was, so a stage loaded by an earlier
-        // call on this instance would get through this check.
+        // If no stage name matches, m_StageData stays null, even after an earlier call on this
+        // instance loaded a stage.
         if (m_StageData == null)
         {
             Debug.LogError("StageNameError : " + stageName);
@@ -405,9 +411,9 @@ public class FightingData
         #endregion
         #region 產生事件
         List<EventData> eventDatas = m_StageData.GetEventData;
+        m_EventData = new List<EventData>(eventTotal);
         if (eventDatas.Count > 0)
         {
-            m_EventData = new List<EventData>(eventTotal);
             m_RandomMachine.Reset();
             for (int i = 0, count = eventDatas.Count; i < count; ++i)
             {
@@ -451,12 +457,11 @@ public class FightingData
                 }
             }
             var enemyGroupObject = m_RandomMachine.Get(count, RandomMachine.Type.Normal);
-            // If no normal group qualifies for this floor, the count becomes exactly one battle.
-            // That battle can only be the boss, so the floor needs a boss group or indexing the
-            // empty result fails.
+            // If no normal group is drawn for this floor (none qualifies, or it rolled no
+            // battles), the floor has just its boss battle, or no battle without a boss.
             if (enemyGroupObject.Length == 0)
             {
-                battleRange[floorCount] = count = 1;
+                battleRange[floorCount] = count = bossGroup != null ? 1 : 0;
             }
             for (int i = 0; i < count; ++i)
             {

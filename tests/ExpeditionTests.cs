@@ -195,6 +195,10 @@ public class ExpeditionTests
 
             p.Do("click Past");
             Assert.Contains("UICombatRecordLog/Icon  Sprite  Icon_Win", p.Screen);
+            var record = save.GetLogRecords[0];
+            Assert.False(record.IsNull);
+            record.Reset();
+            Assert.True(record.IsNull);
             p.Do("click UICombatRecordLog");
             int steps = save.GetLogRecords[0].Time.Length;
             Assert.Contains("UIFightingLog#" + steps + "/Event", p.Screen);
@@ -214,6 +218,17 @@ public class ExpeditionTests
             p.Do("click UIFightingWindow/Back");
             Assert.Contains("UICombatRecordWindow", p.Screen);
             Assert.DoesNotContain("UIFightingPlayWindow", p.Screen);
+
+            // A mercenary without a weapon plays back empty-handed.
+            mercenary.SwitchEquipment(EquipmentType.Weapon, null);
+            run = DataManager.GetFighting().FightingStart(new List<Mercenary> { mercenary }, FirstStage, 1, 0, null);
+            while (run.MoveNext()) { }
+            save.ReturnUpgrade(save.GetSetOffLog[0]);
+            CloseMessages(p);
+            p.Do("click UICombatRecordWindow/Back");
+            p.Do("click Past");
+            p.Do("click UICombatRecordLog#2");
+            Assert.Contains("Front/Mercenaries/UnitImage/Weapon  Texture  -", p.Screen);
             p.NoErrors();
         }
     }
@@ -264,6 +279,30 @@ public class ExpeditionTests
                 Assert.False(save.ReturnUpgrade(log));
             }
             Assert.True(wins > 0 && losses > 0);
+
+            // A stage whose floors may roll no battle: the first floor (no boss) has none and is a
+            // win; the third still meets its boss.
+            var first = stages[0];
+            int min = first.BattleRangeMin, max = first.BattleRangeMax;
+            first.BattleRangeMin = 0;
+            first.BattleRangeMax = 0;
+            try
+            {
+                foreach (int floor in new[] { 1, 3 })
+                {
+                    var run = DataManager.GetFighting().FightingStart(new List<Mercenary> { mercenary }, first.StageName, floor, 0, null);
+                    while (run.MoveNext()) { }
+                    var log = save.GetSetOffLog[0];
+                    Assert.Equal(floor == 3 ? 1 : 0, log.GetLogRecords.EncounterType.Count(t => t == EncounterType.Battle));
+                    Assert.True(floor == 3 || log.GetLogRecords.FightingProcess.IsWin());
+                    Assert.True(save.ReturnUpgrade(log));
+                }
+            }
+            finally
+            {
+                first.BattleRangeMax = max;
+                first.BattleRangeMin = min;
+            }
             Assert.False(mercenary.Explore);
             p.NoErrors();
         }
