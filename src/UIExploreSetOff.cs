@@ -322,7 +322,9 @@ public class UIExploreSetOff : UIExplore
 
 	void PopupListReset (List<StageData> stageData,string stageName)
 	{
+		// The floor picked for the previous stage is dropped with its list.
 		PopupList2.Clear();
+		PopupList2.value = null;
 		Title2 = Localization.Get("SelectFloor");
 		ChangeColor(ButtonType.Fighting,false);
 		for (int i = 0, l = stageData.Count; i < l; i++)

@@ -80,6 +80,32 @@ public class ExpeditionTests
     }
 
     [Fact]
+    public void AFloorPickedForAnotherStageIsNotTakenForTheNextStagePicked()
+    {
+        using (var p = new Play())
+        {
+            var mercenary = ToCampsite(p);
+            typeof(SaveData).GetField("m_StageClearNumber", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(DataManager.GetSaveData(), 1);
+            p.Do("click Tabs/Team");
+            p.Do("click Tabs/Campsite");
+            var floor = p.Root.GetComponentsInChildren<UIPopupList>().First(l => l.name == "Floor");
+            p.Do("pick SetOff/Stage " + Localization.Get(FirstStage));
+            p.Do("pick SetOff/Floor " + floor.items[2]);
+            p.Do("pick SetOff/Stage " + Localization.Get(DataManager.GetStageData().m_StageData[1].StageName));
+            p.Do("toggle SetOff/Merc1");
+            p.Do("click SetOff/Go");
+            Assert.False(mercenary.Explore);
+            Assert.Contains("SetOff/Subtitle  Label  \"" + Localization.Get("SelectFloor") + "\"", p.Screen);
+
+            p.Do("pick SetOff/Floor " + floor.items[2]);
+            Assert.Contains("SetOff/Subtitle  Label  \"" + LocalizationUtils.Format("NumberOfFloor", 3) + "\"", p.Screen);
+            p.Do("click SetOff/Go");
+            Assert.True(mercenary.Explore);
+            p.NoErrors();
+        }
+    }
+
+    [Fact]
     public void TheLogRevealsEachStepWhenItsTimeComesAndTheSlotShowsTheResult()
     {
         using (var p = new Play())
