@@ -37,7 +37,7 @@ public class UIDropContent : UIEquipmentBase
 		bool select = false;
 
 		// Equipment drops leave the toggle shown and unselected.
-		if( data.GetDropType == DropType.Item )
+		if( GetDropItem != null )
 		{
 			SetUILabel( UILabelType.Name, data.Name );
 

@@ -89,11 +89,11 @@ public class UIEquipmentContent : UIEquipmentBase
 		base.SetData (data, hideSkillC);
 		// Read after base.SetData so it reflects the item just bound.
 		EquipmentData equi = GetDropEquipment;
-		if(data.GetDropType == DropType.Equipment)
+		if(equi != null)
 		{
 			SetUILabel(UILabelType.Amount,string.Empty);
 		}
-		else if(data.GetDropType == DropType.Item)
+		else if(GetDropItem != null)
 		{
 			SetUILabel(UILabelType.Name,string.Format("{0} X {1}",data.Name,GetDropItem.Amount));
 		}
