@@ -31,7 +31,7 @@ public class UIMercenaryField : MonoBehaviour {
 	/// </summary>
 	private void SetString(StringType type, string value, bool red = false) {
 		int i = (int)type;
-		if (m_UILabel.Length >= i && m_UILabel[i] != null) {
+		if (m_UILabel.Length > i && m_UILabel[i] != null) {
 			m_UILabel[i].text = value;
 			if (red) {
 				m_UILabel[i].color = Color.red;
