@@ -508,9 +508,8 @@ public class UIFightingPlay : MonoBehaviour
             for (int i = 0; i < length; ++i)
             {
                 var unitImage = m_MercenaryUnitImage[i];
-                if (unitImage.Type == UnitImage.StatusType.Dead)
-                    continue;
-                bool noAnimation = false;
+                // A dead mercenary is not animated, but its status line is still stripped below.
+                bool noAnimation = unitImage.Type == UnitImage.StatusType.Dead;
                 // A trap only animates mercenaries whose HP changed between the previous and
                 // current status strings; index 0 has no previous entry.
                 if (fightingProcess.EncounterType[hpIndex] == EncounterType.Event_Trap && hpIndex > 0)

@@ -244,6 +244,35 @@ public class ExpeditionTests
         }
     }
 
+    [Fact]
+    public void AReplayedTrapShakesTheMercenaryItHurtBehindOneAlreadyDead()
+    {
+        // This seed's run: the first of the two dies in a battle, then a trap hurts the second.
+        using (var p = new Play())
+        {
+            var first = ToCampsite(p);
+            var save = DataManager.GetSaveData();
+            typeof(SaveData).GetField("m_PlayerLevel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(save, 2);
+            var second = save.AddMercenary(save.NewMercenary());
+            UnityEngine.Random.InitState(18);
+            var run = DataManager.GetFighting().FightingStart(new List<Mercenary> { second, first }, "SunkenMine", 2, 0, null);
+            while (run.MoveNext()) { }
+            save.ReturnUpgrade(save.GetSetOffLog[0]);
+            CloseMessages(p);
+            var process = save.GetLogRecords[0].FightingProcess;
+            int trap = Array.IndexOf(process.EncounterType, EncounterType.Event_Trap);
+            int[] before = Hp(process.MercenaryStatus[trap - 1]), after = Hp(process.MercenaryStatus[trap]);
+            Assert.True(before[0] <= 0 && after[1] < before[1]);
+
+            p.Do("click Past");
+            p.Do("click UICombatRecordLog");
+            p.Run(3);
+            string lines = SoundTests.Lines(() => { p.Do("click Controls/Reload"); p.Run(trap + 2); });
+            Assert.Single(lines.Split('\n'), "effect: Trap_Mercenary_Sfx");
+            p.NoErrors();
+        }
+    }
+
     /// <summary>Hp of each mercenary in a status text ("Name lv:1 : 97/109 Exp:..." a line).</summary>
     static int[] Hp(string status)
     {

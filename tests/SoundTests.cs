@@ -8,7 +8,7 @@ using Xunit;
 public class SoundTests
 {
     /// <summary>Runs the action with the player's "sound:"/"effect:" lines caught, and returns them.</summary>
-    static string Lines(Action action)
+    internal static string Lines(Action action)
     {
         var old = Console.Out;
         var lines = new StringWriter();
