@@ -6,6 +6,7 @@ public abstract class YesNoPopupModalBase : MonoBehaviour
 	[SerializeField] UIButton[] m_UIButton;
 	Action m_YesAction;
 	Action m_NoAction;
+	bool m_SetAgain;
 
 	
 	/// <summary>
@@ -21,26 +22,36 @@ public abstract class YesNoPopupModalBase : MonoBehaviour
 	{
 		m_YesAction = onYes;
 		m_NoAction = onNo;
+		m_SetAgain = true;
 	}
 
 	/// <summary>
-	/// The callback runs before the window hides, so it can open another popup.
+	/// The callback runs before the window hides, so it can open another popup; one that it opens
+	/// on this same window keeps the window showing.
 	/// </summary>
 	void OnYesButton ()
 	{
+		m_SetAgain = false;
 		if( m_YesAction != null )
 		{
 			m_YesAction();
 		}
-		HideWindow();
+		if( !m_SetAgain )
+		{
+			HideWindow();
+		}
 	}
 	void OnNoButton ()
 	{
+		m_SetAgain = false;
 		if( m_NoAction != null )
 		{
 			m_NoAction();
 		}
-		HideWindow();
+		if( !m_SetAgain )
+		{
+			HideWindow();
+		}
 	}
 	
 	protected abstract void HideWindow();
