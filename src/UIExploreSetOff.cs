@@ -149,34 +149,39 @@ public class UIExploreSetOff : UIExplore
 		}
 
 		bool sifficultyUp = save.GetUnlock(SaveData.UnlockType.SifficultyUp);
-		// PopupList1 having no handlers marks the first init, so the stage list and button
-		// handlers are built once.
-		if(PopupList1.onChange.Count == 0)
+		// PopupList1 having no handlers marks the first init, so the button handlers are added
+		// once; the stage list is built on every init, so stages cleared since then are listed.
+		bool firstInit = PopupList1.onChange.Count == 0;
+		if(firstInit)
 		{
 			ChangeColor(ButtonType.Floor,false);
 			ChangeColor(ButtonType.Fighting,false);
-			StageDataObject stageDataObj = DataManager.GetStageData();
-			int stageCount = stageDataObj.StageCount;
-			List<StageData> stage = stageDataObj.m_StageData;
-			int clearNumber = save.StageClearNumber;
+		}
+		StageDataObject stageDataObj = DataManager.GetStageData();
+		int stageCount = stageDataObj.StageCount;
+		List<StageData> stage = stageDataObj.m_StageData;
+		int clearNumber = save.StageClearNumber;
 
-			// Clamps a clear count above the stage total; otherwise unlocks one stage past the
-			// last cleared, e.g. 3 cleared of 10 lists 4.
-			if(clearNumber > stageCount)
-			{
-				clearNumber = stageCount;
-				save.ReturnStageClearNumber();
-			}
-			else if(clearNumber < stageCount)
-			{
-				clearNumber += 1;
-			}
+		// Clamps a clear count above the stage total; otherwise unlocks one stage past the
+		// last cleared, e.g. 3 cleared of 10 lists 4.
+		if(clearNumber > stageCount)
+		{
+			clearNumber = stageCount;
+			save.ReturnStageClearNumber();
+		}
+		else if(clearNumber < stageCount)
+		{
+			clearNumber += 1;
+		}
 
-			PopupList1.isLocalized = true;
-			for (int i = 0; i < clearNumber; i++)
-			{
-				PopupList1.AddItem(stage[i].StageName);
-			}
+		PopupList1.isLocalized = true;
+		PopupList1.Clear();
+		for (int i = 0; i < clearNumber; i++)
+		{
+			PopupList1.AddItem(stage[i].StageName);
+		}
+		if(firstInit)
+		{
 			PopupList1.onChange.Add(new EventDelegate(() => {
 				string name = PopupList1.value;
 				if(!string.IsNullOrEmpty(name))
