@@ -189,7 +189,7 @@ public class UIExploreSetOff : UIExplore
 					Title1 = Localization.Get(name);
 					UpdateSifficultyUpLevel(save,name);
 					PopupListReset(stage,name);
-					m_SifficultyUpObj.SetActive(sifficultyUp);
+					m_SifficultyUpObj.SetActive(save.GetUnlock(SaveData.UnlockType.SifficultyUp));
 					ChangeColor(ButtonType.Floor,true);
 				}
 			}));
