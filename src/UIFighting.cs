@@ -127,6 +127,8 @@ public class UIFighting : MonoBehaviour
 		};
 
 		Play();
+		// Cleared first, so a view set up again runs only this log's handlers.
+		PlayButton.onClick.Clear();
 		PlayButton.onClick.Add(new EventDelegate(() => {
 			if(!IsFinish())
 			{
@@ -134,6 +136,7 @@ public class UIFighting : MonoBehaviour
     			setEnabled(true);
 			}
 		}));
+		PauseButton.onClick.Clear();
 		PauseButton.onClick.Add(new EventDelegate(() => {
 			if(!IsFinish())
 			{
@@ -141,6 +144,7 @@ public class UIFighting : MonoBehaviour
     			setEnabled(false);
 			}
 		}));
+		ReloadButton.onClick.Clear();
 		ReloadButton.onClick.Add(new EventDelegate(() => {
 			// Counters reset to zero so the replay restarts from the first entry.
 			logIndex = m_EventIndex = m_BattleIndex = 0;
@@ -380,7 +384,8 @@ public class UIFighting : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Returns all entries to the pool and stops ticking; play-control handlers stay attached.
+	/// Returns all entries to the pool and stops ticking; play-control handlers stay attached until
+	/// the next Init replaces them.
 	/// </summary>
 	public void OnHide ()
 	{
