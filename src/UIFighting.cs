@@ -197,6 +197,7 @@ public class UIFighting : MonoBehaviour
 		// Called once immediately so the entries already due appear without waiting one second.
 		m_RepeatAction();
 		m_AutoDrag.value = false;
+		m_AutoDrag.onChange.Clear();
 		m_AutoDrag.onChange.Add(new EventDelegate(() => {
 			m_UseAutoDrag = m_AutoDrag.value;
 		}));
