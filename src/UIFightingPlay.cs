@@ -157,9 +157,10 @@ public class UIFightingPlay : MonoBehaviour
         // Enemies and events start at the right screen edge; m_To.x is later set to the front
         // mercenary's x.
         m_From.x = Screen.width;
-        // Added before any other handler so the hit tween resets first and can be replayed on the
-        // next hit.
-        m_EnemyHit.onFinished.Add(new EventDelegate(() => { m_EnemyHit.ResetToBeginning(); })); //靠add，使得先于其他预设行为
+        // Added once, before any other handler, so the hit tween resets first and can be replayed
+        // on the next hit.
+        if (m_EnemyHit.onFinished.Count == 0)
+            m_EnemyHit.onFinished.Add(new EventDelegate(() => { m_EnemyHit.ResetToBeginning(); })); //靠add，使得先于其他预设行为
         m_AudioManager = Singleton<AudioManager>.Instance;
     }
 
