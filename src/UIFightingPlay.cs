@@ -157,9 +157,10 @@ public class UIFightingPlay : MonoBehaviour
         // Enemies and events start at the right screen edge; m_To.x is later set to the front
         // mercenary's x.
         m_From.x = Screen.width;
-        // Added before any other handler so the hit tween resets first and can be replayed on the
-        // next hit.
-        m_EnemyHit.onFinished.Add(new EventDelegate(() => { m_EnemyHit.ResetToBeginning(); })); //靠add，使得先于其他预设行为
+        // Added once, before any other handler, so the hit tween resets first and can be replayed
+        // on the next hit.
+        if (m_EnemyHit.onFinished.Count == 0)
+            m_EnemyHit.onFinished.Add(new EventDelegate(() => { m_EnemyHit.ResetToBeginning(); })); //靠add，使得先于其他预设行为
         m_AudioManager = Singleton<AudioManager>.Instance;
     }
 
@@ -508,9 +509,8 @@ public class UIFightingPlay : MonoBehaviour
             for (int i = 0; i < length; ++i)
             {
                 var unitImage = m_MercenaryUnitImage[i];
-                if (unitImage.Type == UnitImage.StatusType.Dead)
-                    continue;
-                bool noAnimation = false;
+                // A dead mercenary is not animated, but its status line is still stripped below.
+                bool noAnimation = unitImage.Type == UnitImage.StatusType.Dead;
                 // A trap only animates mercenaries whose HP changed between the previous and
                 // current status strings; index 0 has no previous entry.
                 if (fightingProcess.EncounterType[hpIndex] == EncounterType.Event_Trap && hpIndex > 0)

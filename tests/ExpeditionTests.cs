@@ -80,6 +80,32 @@ public class ExpeditionTests
     }
 
     [Fact]
+    public void AFloorPickedForAnotherStageIsNotTakenForTheNextStagePicked()
+    {
+        using (var p = new Play())
+        {
+            var mercenary = ToCampsite(p);
+            typeof(SaveData).GetField("m_StageClearNumber", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(DataManager.GetSaveData(), 1);
+            p.Do("click Tabs/Team");
+            p.Do("click Tabs/Campsite");
+            var floor = p.Root.GetComponentsInChildren<UIPopupList>().First(l => l.name == "Floor");
+            p.Do("pick SetOff/Stage " + Localization.Get(FirstStage));
+            p.Do("pick SetOff/Floor " + floor.items[2]);
+            p.Do("pick SetOff/Stage " + Localization.Get(DataManager.GetStageData().m_StageData[1].StageName));
+            p.Do("toggle SetOff/Merc1");
+            p.Do("click SetOff/Go");
+            Assert.False(mercenary.Explore);
+            Assert.Contains("SetOff/Subtitle  Label  \"" + Localization.Get("SelectFloor") + "\"", p.Screen);
+
+            p.Do("pick SetOff/Floor " + floor.items[2]);
+            Assert.Contains("SetOff/Subtitle  Label  \"" + LocalizationUtils.Format("NumberOfFloor", 3) + "\"", p.Screen);
+            p.Do("click SetOff/Go");
+            Assert.True(mercenary.Explore);
+            p.NoErrors();
+        }
+    }
+
+    [Fact]
     public void TheLogRevealsEachStepWhenItsTimeComesAndTheSlotShowsTheResult()
     {
         using (var p = new Play())
@@ -229,6 +255,35 @@ public class ExpeditionTests
             p.Do("click Past");
             p.Do("click UICombatRecordLog#2");
             Assert.Contains("Front/Mercenaries/UnitImage/Weapon  Texture  -", p.Screen);
+            p.NoErrors();
+        }
+    }
+
+    [Fact]
+    public void AReplayedTrapShakesTheMercenaryItHurtBehindOneAlreadyDead()
+    {
+        // This seed's run: the first of the two dies in a battle, then a trap hurts the second.
+        using (var p = new Play())
+        {
+            var first = ToCampsite(p);
+            var save = DataManager.GetSaveData();
+            typeof(SaveData).GetField("m_PlayerLevel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(save, 2);
+            var second = save.AddMercenary(save.NewMercenary());
+            UnityEngine.Random.InitState(18);
+            var run = DataManager.GetFighting().FightingStart(new List<Mercenary> { second, first }, "SunkenMine", 2, 0, null);
+            while (run.MoveNext()) { }
+            save.ReturnUpgrade(save.GetSetOffLog[0]);
+            CloseMessages(p);
+            var process = save.GetLogRecords[0].FightingProcess;
+            int trap = Array.IndexOf(process.EncounterType, EncounterType.Event_Trap);
+            int[] before = Hp(process.MercenaryStatus[trap - 1]), after = Hp(process.MercenaryStatus[trap]);
+            Assert.True(before[0] <= 0 && after[1] < before[1]);
+
+            p.Do("click Past");
+            p.Do("click UICombatRecordLog");
+            p.Run(3);
+            string lines = SoundTests.Lines(() => { p.Do("click Controls/Reload"); p.Run(trap + 2); });
+            Assert.Single(lines.Split('\n'), "effect: Trap_Mercenary_Sfx");
             p.NoErrors();
         }
     }
