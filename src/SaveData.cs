@@ -252,9 +252,9 @@ public class SaveData : ScriptableObject
     {
         get
         {
-            // Built only once from m_EquipmentSave, and save entries whose GetEquipment returns
-            // null are not added. Later changes go through AddItem and RemoveItem, which update
-            // both lists together.
+            // Built only once from m_EquipmentSave; a save entry whose GetEquipment returns null
+            // is dropped from the save list too, so both stay index-aligned. Later changes go
+            // through AddItem and RemoveItem, which update both lists together.
             if (m_EquipmentData == null)
             {
                 m_EquipmentData = new List<EquipmentData>(64);
@@ -264,6 +264,11 @@ public class SaveData : ScriptableObject
                     if (equipmentData != null)
                     {
                         m_EquipmentData.Add(equipmentData);
+                    }
+                    else
+                    {
+                        m_EquipmentSave.RemoveAt(num--);
+                        count--;
                     }
                 }
             }
@@ -285,6 +290,11 @@ public class SaveData : ScriptableObject
                     if (itemData != null)
                     {
                         m_ItemData.Add(itemData);
+                    }
+                    else
+                    {
+                        m_ItemSave.RemoveAt(num--);
+                        count--;
                     }
                 }
             }

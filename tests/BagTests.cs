@@ -172,6 +172,33 @@ public class BagTests
     }
 
     [Fact]
+    public void SalesAfterLoadingASaveThatNamesPiecesNoLongerInTheTablesRemoveTheSoldEntries()
+    {
+        using var p = new Play();
+        Bag(p);
+        DataManager.Save();
+        PlayerPrefs.SetString("SaveData", PlayerPrefs.GetString("SaveData").Replace("Weapon_ShortSword", "Weapon_Gone").Replace("Item_OldCoin", "Item_Gone"));
+        p.Boot();
+        p.Do("click Start");
+        p.Do("click UIMenuWindow/Tabs/Item");
+        Assert.Equal(new[] { "Oak Staff", "Hunting Bow", "Iron Axe" }, Rows(p));
+        p.Do("click " + Row + "#3");
+        p.Do("click Popup/Back/Grid/Sell");
+        p.Do("click Yes");
+        p.Do("click Kinds/Item");
+        p.Do("click " + Row);
+        p.Do("click Popup/Back/Grid/Sell");
+        p.Do("click UISellItemWindow/Add");
+        p.Do("click UISellItemWindow/Yes");
+
+        p.Boot();
+        var save = DataManager.GetSaveData();
+        Assert.Equal(new[] { "Weapon_OakStaff", "Weapon_HuntingBow", "Armor_Cloth", "Armor_Leather", "Acc_CopperRing" }, save.EquipmentDatas.Select(e => e.ID));
+        Assert.Equal(new[] { "Item_StrengthenStone:1" }, save.ItemDatas.Select(i => i.ID + ":" + i.Amount));
+        p.NoErrors();
+    }
+
+    [Fact]
     public void ABatchSalePaysTheSumAndEmptiesThoseEntries()
     {
         using var p = new Play();
