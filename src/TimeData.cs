@@ -38,8 +38,9 @@ public class TimeData
         {
             if (m_Time == null)
             {
-                // Built only when no cached value exists; SetTime keeps both forms in step.
-                m_Time = new DateTime(m_TempTime[0], m_TempTime[1], m_TempTime[2], m_TempTime[3], m_TempTime[4], m_TempTime[5]);
+                // Built only when no cached value exists; a time never set (year 0) reads as
+                // TimeZero. SetTime keeps both forms in step.
+                m_Time = m_TempTime[0] == 0 ? TimeZero : new DateTime(m_TempTime[0], m_TempTime[1], m_TempTime[2], m_TempTime[3], m_TempTime[4], m_TempTime[5]);
             }
             return m_Time.Value;
         }

@@ -1,5 +1,6 @@
 // Jobs of the employment and team screens (issue 5), and the rules they rest on.
 using System.Reflection;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -158,6 +159,22 @@ public class HireTests
         weapon.SetStrengthen(weapon, 1);
         Assert.Equal(1, weapon.Strengthen);
         Assert.Equal(0, catalog.Strengthen);
+        p.NoErrors();
+    }
+
+    [Fact]
+    public void AMercenarySavedWithoutAContractTimeShowsAnOpenContract()
+    {
+        using var p = new Play();
+        ToEmployment(p, 0);
+        p.Do("click Hire");
+        DataManager.Save();
+        PlayerPrefs.SetString("SaveData", Regex.Replace(PlayerPrefs.GetString("SaveData"), ",\"m_ContractTime\":{[^}]*}", ""));
+        p.Boot();
+        p.Do("click Start");
+        p.Do("click Tabs/Team");
+        Assert.Contains("Row1/Contract  Label  \"" + Localization.Get("ContractTime") + ":" + Localization.Get("Indefinite") + "\"", p.Screen);
+        Assert.True(DataManager.GetSaveData().Mercenarys[0].Actionable);
         p.NoErrors();
     }
 
