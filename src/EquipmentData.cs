@@ -455,8 +455,9 @@ public class EquipmentData : Restrictions, Item
         }
         else if (skillData.Level != strengthen)
         {
-            skillData.Level = strengthen;
-            skillData.SetLevelValue();
+            // A new skill object at the new level, so a source item sharing the old one keeps its
+            // level.
+            AddSkillData(new SkillData(skillData, strengthen), false);
         }
     }
 

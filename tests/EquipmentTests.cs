@@ -145,6 +145,8 @@ public class EquipmentTests
         var m = Equipment(p, 2);
         var stone = Item("Item_StrengthenStone", 0);
         var weapon = m.GetEquipment(EquipmentType.Weapon);
+        // At nine upgrades the preview of a tenth shows the C skill at level 2; the piece keeps 1.
+        weapon.SetStrengthen(new EquipmentData(weapon), 9);
         int value = weapon.Value;
         p.Do("click Weapon/Strengthen");
         p.Do("click Material");
@@ -152,9 +154,10 @@ public class EquipmentTests
         p.Do("click Apply");
         p.Run(2);
 
-        Assert.Equal(1, weapon.Strengthen);
-        Assert.Equal(0, weapon.StrengthenNumber);
+        Assert.Equal(2, weapon.Strengthen);
+        Assert.Equal(9, weapon.StrengthenNumber);
         Assert.Equal(value, weapon.Value);
+        Assert.Equal(1, weapon.GetSkillData(SkillClass.C).Level);
         Assert.Equal(1, stone.Amount);
         p.NoErrors();
     }
