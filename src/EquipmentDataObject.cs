@@ -48,7 +48,8 @@ public class EquipmentDataObject : ScriptableObject
             if (data == null)
                 return;
 
-            m_SkillData.Add(data);
+            // Read through GetSkillData, so a list not yet built from the saves is built first.
+            GetSkillData.Add(data);
             m_SkillSave.Add(SkillLevelAndChance.Default);
         }
 
@@ -225,9 +226,14 @@ public class EquipmentDataObject : ScriptableObject
     public void Sort(EquipmentType type)
     {
         List<EquipmentData> list = GetEquipmentData(type);
+        List<EquipmentSkill> skills = GetEquipmentSkill(type);
+        List<EquipmentData> oldList = new List<EquipmentData>(list);
+        List<EquipmentSkill> oldSkills = new List<EquipmentSkill>(skills);
 
-        // Reorders only the item list, leaving the skill list at the old indices.
+        // Reorders the item list, then moves each skill entry to its item's new index.
         list.Sort((x, y) => (x.AttackType).CompareTo(y.AttackType));
+        for (int i = 0; i < list.Count; i++)
+            skills[i] = oldSkills[oldList.IndexOf(list[i])];
     }
 
     public void Clear()

@@ -94,6 +94,41 @@ public class UtlsTests
     }
 
     [Fact]
+    public void SortingWeaponsAndAddingASkillRowKeepEachPieceWithItsOwnSkills()
+    {
+        using var p = new Play(boot: false);
+        var table = DataManager.GetEquipmentData();
+        var items = table.GetEquipmentData(EquipmentType.Weapon);
+        var skills = table.GetEquipmentSkill(EquipmentType.Weapon);
+        var oldItems = items.ToList();
+        var oldSkills = skills.ToList();
+        try
+        {
+            var rows = oldItems.ToDictionary(e => e.ID, e => table.GetEqptSkill(EquipmentType.Weapon, e));
+            table.Sort(EquipmentType.Weapon);
+            Assert.NotEqual(oldItems, items);
+            foreach (var e in items)
+                Assert.Same(rows[e.ID], table.GetEqptSkill(EquipmentType.Weapon, e));
+        }
+        finally
+        {
+            items.Clear();
+            items.AddRange(oldItems);
+            skills.Clear();
+            skills.AddRange(oldSkills);
+        }
+
+        // A skill added before the row's list was first read joins the saved ones.
+        var row = JsonUtility.FromJson<EquipmentDataObject.EquipmentSkill>(
+            "{\"m_SkillSave\":[{\"m_ID\":\"Skill_Might\",\"m_LevelRangeMin\":1,\"m_LevelRangeMax\":3,\"m_Chance\":40}]}");
+        row.AddSkillData(new SkillData((SkillData)DataManager.FindIDObject("Skill_Taunt"), 1, 2, 30));
+        Assert.Equal(new[] { "Skill_Might", "Skill_Taunt" }, row.GetSkillData.Select(s => s.ID));
+        row.SaveSkillData();
+        row.Clear();
+        Assert.Equal(new[] { "Skill_Might", "Skill_Taunt" }, row.GetSkillData.Select(s => s.ID));
+    }
+
+    [Fact]
     public void AddingALanguageKeyGivesEveryLanguageAValue()
     {
         var table = Table<LanguageDataObject>(LanguageDataObject.Path);
