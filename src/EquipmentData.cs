@@ -676,9 +676,9 @@ public class EquipmentData : Restrictions, Item
                         fusion.SetData(fusionSkill, level + 1);
                     }
                     // Same ID: the result keeps the higher level or goes one above a tie, and the
-                    // Require values are left unchanged. The return value is still false here, so
-                    // a fusion that only raises levels reports no success.
-                    SkillData[index] = fusion;
+                    // Require values are left unchanged.
+                    AddSkillData(fusion, false);
+                    return true;
                 }
                 else
                 {

@@ -210,9 +210,18 @@ public class EquipmentTests
         Assert.Equal(1, core.Amount);
         Assert.Contains(preview.Replace("UIFusionWindow/Result", "UIFusionWindow/Base"), p.Screen);
 
+        // The same skill at the same level goes one level up, and counts as a fusion too.
+        save.AddItem(new EquipmentData(second));
+        p.Do("click Second");
+        p.Do("click UIItemBagWindow/" + Row);
+        p.Do("click Fuse");
+        p.Run(2);
+        Assert.Equal(2, weapon.GetSkillData(SkillClass.A).Level);
+        Assert.Equal(2, weapon.Strengthen);
+
         p.Boot();
         save = DataManager.GetSaveData();
-        Assert.Equal("Skill_Might", save.Mercenarys[0].GetEquipment(EquipmentType.Weapon).GetSkillData(SkillClass.A).ID);
+        Assert.Equal(2, save.Mercenarys[0].GetEquipment(EquipmentType.Weapon).GetSkillData(SkillClass.A).Level);
         Assert.Empty(save.EquipmentDatas);
         p.NoErrors();
     }
