@@ -51,14 +51,15 @@ public class EquipmentData : Restrictions, Item
     }
 
     /// <summary>
-    /// Builds an upgraded copy: the upgrade bonus is added over the source's already-upgraded
-    /// values, then the C slot is granted or removed for the given count without saving.
+    /// Builds an upgraded copy: the values are reset to the catalog's and the upgrade bonus is
+    /// added, then the C slot is granted or removed for the given count without saving.
     /// </summary>
     public EquipmentData(EquipmentData data, int strengthenOri)
     {
         if (data != null)
         {
             SetData(data, data.SkillData, strengthenOri);
+            ReplyOriValue();
             StrengthenUp();
 
             // Passing null keeps SpecialSkill from writing the rolled skill ID back to any

@@ -265,6 +265,9 @@ public class EquipmentTests
         var skill = (SkillData)DataManager.FindIDObject(result.SpecialSkillID);
         Assert.Equal(SkillClass.C, skill.SkillClass);
         Assert.Equal(result.SpecialSkillID, weapon.SpecialSkillID);
+
+        // A copy at two upgrades built from the five-upgrade piece counts two.
+        Assert.Equal(weapon.Value + 6, new EquipmentData(result, 2).Value);
         p.NoErrors();
     }
 }
