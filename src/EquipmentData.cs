@@ -452,7 +452,8 @@ public class EquipmentData : Restrictions, Item
                     DataManager.Save();
                 }
             }
-            AddSkillData(generate, false);
+            // The skill's Require values are added, as loading and removal count them.
+            AddSkillData(generate, false, true);
         }
         else if (skillData.Level != strengthen)
         {
@@ -558,7 +559,7 @@ public class EquipmentData : Restrictions, Item
         SkillData skilldata = GetSpecialSkill(4);
 
         if (skilldata != null)
-            AddSkillData(skilldata, false);
+            AddSkillData(skilldata, false, true);
     }
 
     public void SetData(EquipmentData data)
