@@ -275,19 +275,19 @@ public class DataManager : Singleton<DataManager>
         Texture result = null;
         if (!string.IsNullOrEmpty(textureName))
         {
-            // The cache key is the file name alone, not the type, so two textures of the same name
-            // in different TextureType folders share one entry.
-            m_TextureData.TryGetValue(textureName, out result);
+            // The cache key is the whole path, so two textures of the same name in different
+            // TextureType folders keep their own entries.
+            var path = TexturePath(type) + textureName;
+            m_TextureData.TryGetValue(path, out result);
             if (result == null)
             {
-                var path = TexturePath(type) + textureName;
                 result = Resources.Load<Texture>(path);
 
                 // Failed loads are not cached, so a missing texture is retried and warned about on
                 // every call.
                 if (result != null)
                 {
-                    m_TextureData.Add(textureName, result);
+                    m_TextureData.Add(path, result);
                 }
                 else
                 {

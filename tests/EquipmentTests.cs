@@ -47,6 +47,8 @@ public class EquipmentTests
         save.AddItem(bow);
         p.Do("click Weapon/Replace");
         Assert.Contains("Hunting Bow", p.Screen);
+        // The icon shown is not taken for a texture of the same name in another folder.
+        Assert.Null(DataManager.GetTexture(TextureType.Weapon, bow.IconName));
         p.Do("click UIBagWindow/" + Row);
 
         Assert.Same(bow, m.GetEquipment(EquipmentType.Weapon));
