@@ -138,13 +138,13 @@ public class ModelManager : MonoBehaviour
         else if (!map[file].ContainsKey(type) || map[file][type] == null)
         {
             map[file].Remove(type);
-            map[file].Add(type, Resources.Load(file));
+            map[file].Add(type, Resources.Load(file, type));
         }
         // Returns null and caches nothing when the asset cannot be found, so the next call tries
         // again.
         if (!map[file].ContainsKey(type))
         {
-            var data = Resources.Load(file);
+            var data = Resources.Load(file, type);
             if (data != null)
             {
                 map[file].Add(type, data);

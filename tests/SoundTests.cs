@@ -200,6 +200,18 @@ public class SoundTests
     }
 
     [Fact]
+    public void TheModelManagerLoadsTheTypeAskedForAndKeepsOnePerType()
+    {
+        using var p = new Play();
+        var models = ModelManager.Instance;
+        Assert.IsType<AudioClip>(models.Load("Sounds/UI/UI_fail", typeof(AudioClip)));
+        Assert.IsType<GameObject>(models.Load("Sfx/sfx_hit"));
+        Assert.IsType<ParticleSystem>(models.Load("Sfx/sfx_hit", typeof(ParticleSystem)));
+        Assert.IsType<GameObject>(models.Load("Sfx/sfx_hit"));
+        p.NoErrors();
+    }
+
+    [Fact]
     public void AGameSFXReturnsToItsPoolAfterItsLifetime()
     {
         using var p = new Play();
