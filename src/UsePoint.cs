@@ -6,10 +6,10 @@ using UnityEngine;
 /// </summary>
 public struct UsePoint {
     /// <summary>
-    /// Being a struct that shares its array, copies of Zero write into the same storage, so its
-    /// values can change.
+    /// A new array on every read: copies of a struct share their array, so one shared Zero would
+    /// change with every copy that is changed.
     /// </summary>
-    public static readonly UsePoint Zero = new UsePoint(0);
+    public static UsePoint Zero { get { return new UsePoint(0); } }
     private int[] m_Value;
 
     public enum UseType {

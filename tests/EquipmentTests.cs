@@ -89,6 +89,7 @@ public class EquipmentTests
         int str = m.Str;
         p.Do("click UsePoint");
         p.Do("click Str/Add");
+        Assert.Equal(0, UsePoint.Zero.Point + UsePoint.Zero.Str);
         p.Do("click Str/Add");
         p.Do("click Str/Add");
         p.Do("click PointMenu/OK");
