@@ -23,7 +23,7 @@ public class ModelManager : MonoBehaviour
         }
     }
 
-    private static Dictionary<int, string> fullPathMap = new Dictionary<int, string>();
+    private static Dictionary<(string, string), string> fullPathMap = new Dictionary<(string, string), string>();
     public Transform InactiveatedParent;
     private Dictionary<string, Dictionary<Type, Object>> map = new Dictionary<string, Dictionary<Type, Object>>();
     private Dictionary<string, ModelPool> lifeModelData = new Dictionary<string, ModelPool>();
@@ -66,9 +66,8 @@ public class ModelManager : MonoBehaviour
 
     public static string CombinePath(string path, string file)
     {
-        // The key is the sum of two string hashes, so different path and file pairs can collide
-        // and return another pair's cached path.
-        int key = path.GetHashCode() + file.GetHashCode();
+        // The key is the path and file pair itself, so each pair keeps its own combined path.
+        var key = (path, file);
         if (!fullPathMap.ContainsKey(key))
         {
             fullPathMap.Add(key, path + file);
@@ -215,14 +214,14 @@ public class ModelManager : MonoBehaviour
 
     public void Preload(Action callback)
     {
-        // The set is copied and cleared, then reused to record paths already handled in this run
-        // so duplicates load once.
+        // The set is copied and cleared; a new set records paths already handled in this run so
+        // duplicates load once, and a later Preload starts from only the paths added since.
         string[] pathList = TrimToArray(preloadList);
         preloadList.Clear();
         int index = 0;
         int max = pathList.Length;
         var objectList = new List<GameObject>();
-        preload(pathList, objectList, preloadList, index, max, callback);
+        preload(pathList, objectList, new HashSet<string>(), index, max, callback);
     }
 
     void preload(string[] list, List<GameObject> ObjectList, HashSet<string> readyDone, int index, int max, Action callback)
