@@ -199,7 +199,7 @@ public class AudioManager : Singleton<AudioManager>
 				lifeAudios[(int)type].Add(Path, new List<AudioObject>());
 			}
 			// 数量达到上限则返回null
-			if (lifeAudios[(int)type][Path].Count - 1 == CategoryMaxCount)
+			if (lifeAudios[(int)type][Path].Count == CategoryMaxCount)
 				return null;
 			var aObj = audioPool.GetObject();
 			// If the pool has nothing left, aObj is null and control falls through to the same
