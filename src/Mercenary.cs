@@ -74,6 +74,7 @@ public class Mercenary : UnitBase {
         MaxExp = mercenary.MaxExp;
         Exp = mercenary.Exp;
         Loyalty = mercenary.Loyalty;
+        Point = mercenary.Point;
         BasicSettings();
     }
 
