@@ -51,14 +51,15 @@ public class EquipmentData : Restrictions, Item
     }
 
     /// <summary>
-    /// Builds an upgraded copy: the upgrade bonus is added over the source's already-upgraded
-    /// values, then the C slot is granted or removed for the given count without saving.
+    /// Builds an upgraded copy: the values are reset to the catalog's and the upgrade bonus is
+    /// added, then the C slot is granted or removed for the given count without saving.
     /// </summary>
     public EquipmentData(EquipmentData data, int strengthenOri)
     {
         if (data != null)
         {
             SetData(data, data.SkillData, strengthenOri);
+            ReplyOriValue();
             StrengthenUp();
 
             // Passing null keeps SpecialSkill from writing the rolled skill ID back to any
@@ -451,12 +452,14 @@ public class EquipmentData : Restrictions, Item
                     DataManager.Save();
                 }
             }
-            AddSkillData(generate, false);
+            // The skill's Require values are added, as loading and removal count them.
+            AddSkillData(generate, false, true);
         }
         else if (skillData.Level != strengthen)
         {
-            skillData.Level = strengthen;
-            skillData.SetLevelValue();
+            // A new skill object at the new level, so a source item sharing the old one keeps its
+            // level.
+            AddSkillData(new SkillData(skillData, strengthen), false);
         }
     }
 
@@ -556,7 +559,7 @@ public class EquipmentData : Restrictions, Item
         SkillData skilldata = GetSpecialSkill(4);
 
         if (skilldata != null)
-            AddSkillData(skilldata, false);
+            AddSkillData(skilldata, false, true);
     }
 
     public void SetData(EquipmentData data)
@@ -675,9 +678,9 @@ public class EquipmentData : Restrictions, Item
                         fusion.SetData(fusionSkill, level + 1);
                     }
                     // Same ID: the result keeps the higher level or goes one above a tie, and the
-                    // Require values are left unchanged. The return value is still false here, so
-                    // a fusion that only raises levels reports no success.
-                    SkillData[index] = fusion;
+                    // Require values are left unchanged.
+                    AddSkillData(fusion, false);
+                    return true;
                 }
                 else
                 {

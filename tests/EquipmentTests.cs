@@ -47,6 +47,8 @@ public class EquipmentTests
         save.AddItem(bow);
         p.Do("click Weapon/Replace");
         Assert.Contains("Hunting Bow", p.Screen);
+        // The icon shown is not taken for a texture of the same name in another folder.
+        Assert.Null(DataManager.GetTexture(TextureType.Weapon, bow.IconName));
         p.Do("click UIBagWindow/" + Row);
 
         Assert.Same(bow, m.GetEquipment(EquipmentType.Weapon));
@@ -87,6 +89,7 @@ public class EquipmentTests
         int str = m.Str;
         p.Do("click UsePoint");
         p.Do("click Str/Add");
+        Assert.Equal(0, UsePoint.Zero.Point + UsePoint.Zero.Str);
         p.Do("click Str/Add");
         p.Do("click Str/Add");
         p.Do("click PointMenu/OK");
@@ -145,6 +148,8 @@ public class EquipmentTests
         var m = Equipment(p, 2);
         var stone = Item("Item_StrengthenStone", 0);
         var weapon = m.GetEquipment(EquipmentType.Weapon);
+        // At nine upgrades the preview of a tenth shows the C skill at level 2; the piece keeps 1.
+        weapon.SetStrengthen(new EquipmentData(weapon), 9);
         int value = weapon.Value;
         p.Do("click Weapon/Strengthen");
         p.Do("click Material");
@@ -152,9 +157,10 @@ public class EquipmentTests
         p.Do("click Apply");
         p.Run(2);
 
-        Assert.Equal(1, weapon.Strengthen);
-        Assert.Equal(0, weapon.StrengthenNumber);
+        Assert.Equal(2, weapon.Strengthen);
+        Assert.Equal(9, weapon.StrengthenNumber);
         Assert.Equal(value, weapon.Value);
+        Assert.Equal(1, weapon.GetSkillData(SkillClass.C).Level);
         Assert.Equal(1, stone.Amount);
         p.NoErrors();
     }
@@ -207,9 +213,18 @@ public class EquipmentTests
         Assert.Equal(1, core.Amount);
         Assert.Contains(preview.Replace("UIFusionWindow/Result", "UIFusionWindow/Base"), p.Screen);
 
+        // The same skill at the same level goes one level up, and counts as a fusion too.
+        save.AddItem(new EquipmentData(second));
+        p.Do("click Second");
+        p.Do("click UIItemBagWindow/" + Row);
+        p.Do("click Fuse");
+        p.Run(2);
+        Assert.Equal(2, weapon.GetSkillData(SkillClass.A).Level);
+        Assert.Equal(2, weapon.Strengthen);
+
         p.Boot();
         save = DataManager.GetSaveData();
-        Assert.Equal("Skill_Might", save.Mercenarys[0].GetEquipment(EquipmentType.Weapon).GetSkillData(SkillClass.A).ID);
+        Assert.Equal(2, save.Mercenarys[0].GetEquipment(EquipmentType.Weapon).GetSkillData(SkillClass.A).Level);
         Assert.Empty(save.EquipmentDatas);
         p.NoErrors();
     }
@@ -253,6 +268,9 @@ public class EquipmentTests
         var skill = (SkillData)DataManager.FindIDObject(result.SpecialSkillID);
         Assert.Equal(SkillClass.C, skill.SkillClass);
         Assert.Equal(result.SpecialSkillID, weapon.SpecialSkillID);
+
+        // A copy at two upgrades built from the five-upgrade piece counts two.
+        Assert.Equal(weapon.Value + 6, new EquipmentData(result, 2).Value);
         p.NoErrors();
     }
 }
