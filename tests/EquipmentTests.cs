@@ -36,6 +36,17 @@ public class EquipmentTests
         return item;
     }
 
+    static int Attack(Play p)
+    {
+        return int.Parse(System.Text.RegularExpressions.Regex.Match(p.Screen, "Stats/Attack  Label  \"[^:]*:(\\d+)").Groups[1].Value);
+    }
+
+    static int Upgrade(EquipmentData weapon)
+    {
+        var upgrade = weapon.GetValue(ValueType.Upgrade);
+        return upgrade.Str + upgrade.Int + upgrade.Dex;
+    }
+
     [Fact]
     public void EquippingFromTheBagSwapsThePiecesBetweenSlotAndBag()
     {
@@ -120,6 +131,7 @@ public class EquipmentTests
         var stone = Item("Item_StrengthenStone", 100);
         var weapon = m.GetEquipment(EquipmentType.Weapon);
         int value = weapon.Value;
+        int attack = Attack(p) - Upgrade(weapon);
         p.Do("click Weapon/Strengthen");
         p.Do("click Material");
         p.Do("click UIItemBagWindow/" + Row);
@@ -133,6 +145,8 @@ public class EquipmentTests
         Assert.Equal(1, stone.Amount);
         p.Do("click UIStrengthenWindow/Cancel");
         Assert.Contains("Weapon/Plus  Label  \"" + Localization.Get("Strengthen", true) + ":1/5\"", p.Screen);
+        // The attack line counts the raised upgrade once: the saved stats hold none of it.
+        Assert.Equal(attack + Upgrade(weapon), Attack(p));
 
         p.Boot();
         var save = DataManager.GetSaveData();
