@@ -160,7 +160,7 @@ public class UIEquipment : MonoBehaviour
             
                 m_UsePoint.Reset( point );
 
-                UpdataPointMenu();
+                UpdatePointMenu();
 
                 // Buttons 0 to 7 are [sub, add] pairs for Str, Int, Dex and Luk, which are
                 // DefaultValueType 1 to 4; 8 confirms and 9 cancels.
@@ -168,8 +168,8 @@ public class UIEquipment : MonoBehaviour
                 {
                     var type = (DefaultValueType)( i + 1 );
 
-                    m_PointMenuButton[i + i].onClick.Add( new EventDelegate( delegate { m_UsePoint.AddAndSub( type, UsePoint.UseType.Subtraction ); UpdataPointMenu(); } ) );
-                    m_PointMenuButton[i + i + 1].onClick.Add( new EventDelegate( delegate { m_UsePoint.AddAndSub( type, UsePoint.UseType.Addition ); UpdataPointMenu(); } ) );
+                    m_PointMenuButton[i + i].onClick.Add( new EventDelegate( delegate { m_UsePoint.AddAndSub( type, UsePoint.UseType.Subtraction ); UpdatePointMenu(); } ) );
+                    m_PointMenuButton[i + i + 1].onClick.Add( new EventDelegate( delegate { m_UsePoint.AddAndSub( type, UsePoint.UseType.Addition ); UpdatePointMenu(); } ) );
                 }
 
                 m_PointMenuButton[8].onClick.Add( new EventDelegate( delegate {
@@ -180,7 +180,7 @@ public class UIEquipment : MonoBehaviour
                     {
                         mercenary.UsePoint( m_UsePoint );
                         m_UsePoint.Reset( mercenary.Point );
-                        UpdataPointMenu();
+                        UpdatePointMenu();
                         Init( () => { return mercenary; } );
                         DataManager.Save();
                     }
@@ -223,7 +223,7 @@ public class UIEquipment : MonoBehaviour
 		return str;
 	}
 
-	void UpdataPointMenu()
+	void UpdatePointMenu()
 	{
 		m_PointMenuLabel[0].text = m_UsePoint.Point.ToString();
 		m_PointMenuLabel[1].text = m_UsePoint.Str.ToString();

@@ -175,7 +175,7 @@ public class UIFusion : MonoBehaviour
             return;
 
         EquipmentData baseEqui = (EquipmentData)m_TempItem[(int)ContentType.Base];
-        EquipmentData resulEqui = (EquipmentData)m_TempItem[(int)ContentType.Result];
+        EquipmentData resultEqui = (EquipmentData)m_TempItem[(int)ContentType.Result];
 
         ItemData item = (ItemData)m_TempItem[(int)ContentType.Item];
 
@@ -196,13 +196,13 @@ public class UIFusion : MonoBehaviour
         // closes when the animation ends.
         if (mercenary != null)
         {
-            bool enoughToEquipment = Mercenary.CheckRequire(mercenary, resulEqui);
+            bool enoughToEquipment = Mercenary.CheckRequire(mercenary, resultEqui);
             if (!enoughToEquipment)
             {
                 YesNoModalViewWindow.ShowPopup(Localization.Get("LackOfValue"), () =>
                 {
-                    Fusion(baseEqui, resulEqui, item, save);
-                    EquipmentData remove = mercenary.SwitchEquipment(resulEqui.Type, null);
+                    Fusion(baseEqui, resultEqui, item, save);
+                    EquipmentData remove = mercenary.SwitchEquipment(resultEqui.Type, null);
                     save.AddItem(remove);
                     DataManager.Save();
                     m_CloseAfterFusion = true;
@@ -210,18 +210,18 @@ public class UIFusion : MonoBehaviour
                 return;
             }
         }
-        Fusion(baseEqui, resulEqui, item, save);
+        Fusion(baseEqui, resultEqui, item, save);
     }
 
     /// <summary>
     /// Applies the preview to the base, consumes the second equipment and one fusion item, and
     /// saves before the animation so the result is kept even if the animation is cut off.
     /// </summary>
-    private void Fusion(EquipmentData baseEqui, EquipmentData resulEqui, ItemData item, SaveData save)
+    private void Fusion(EquipmentData baseEqui, EquipmentData resultEqui, ItemData item, SaveData save)
     {
         m_AniPlaying = true;
         EquipmentData copy = (EquipmentData) m_TempItem[(int) ContentType.Skill];
-        baseEqui.SetData(resulEqui);
+        baseEqui.SetData(resultEqui);
         save.RemoveItem(copy);
         // Clears the second-equipment pick so the next fusion needs a new one, since the removed
         // piece no longer exists.

@@ -26,12 +26,12 @@ public class UIHomePageWindow : UIWindowController
             {
                 panel = content.GetComponent<UIPanel>();
 
-                var uptTra = UIAnimation.Get(content.gameObject);
+                var animation = UIAnimation.Get(content.gameObject);
 
                 // The loop clip starts only after the enter animation ends.
-                uptTra.PlayEnterAnimation(() =>
+                animation.PlayEnterAnimation(() =>
                 {
-                    uptTra.PlayAnimationClip("UIHomePage_loop", null);
+                    animation.PlayAnimationClip("UIHomePage_loop", null);
                 });
 
                 content.GetButton.onClick.Add(new EventDelegate(() =>

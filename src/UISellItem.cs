@@ -42,19 +42,19 @@ public class UISellItem : YesNoPopupModalBase {
 	/// showing at that moment.
 	/// </summary>
 	public void Set(ItemData item, Action<int> onYes, Action<int> onNo) {
-		Action yESAction = null;
-		Action nOAction = null;
+		Action yesAction = null;
+		Action noAction = null;
 		if (onYes != null) {
-			yESAction = () => {
+			yesAction = () => {
 				onYes(m_Amount);
 			};
 		}
 		if (onNo != null) {
-			nOAction = () => {
+			noAction = () => {
 				onNo(m_Amount);
 			};
 		}
-		base.Set(yESAction, nOAction);
+		base.Set(yesAction, noAction);
 
 		m_Icon.mainTexture = item.IconTexture;
 

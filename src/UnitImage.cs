@@ -55,12 +55,12 @@ public class UnitImage : ScenesObject{
 			m_StatusType = StatusType.Normal;
 		}
 		// The enum member name is used as the clip name, so renaming a member breaks the lookup.
-		var hello = PlayAnimation(type.ToString(), onFinish);
+		var breakUpdate = PlayAnimation(type.ToString(), onFinish);
 
 		// The handle from the base call is passed out only when a callback is given.
 		if( onUpdate != null )
 		{
-			onUpdate.Invoke(hello);
+			onUpdate.Invoke(breakUpdate);
 		}
 	}
 
