@@ -528,11 +528,11 @@ public class UIBagList : Bag
                 tra.parent = m_Transform;
             }
 
-            Transform sprite = m_ButtonPopupGrid.transform;
+            Transform grid = m_ButtonPopupGrid.transform;
             for (int i = 0; i < (int)PopupType.Count; i++)
             {
                 Transform tra = m_ButtonPopup[i].transform;
-                tra.parent = sprite;
+                tra.parent = grid;
                 tra.gameObject.SetActive(true);
             }
             m_ButtonPopupGrid.Reposition();
@@ -570,12 +570,12 @@ public class UIBagList : Bag
         if (type != null)
         {
             // 調整按鈕grid位置 然後賦予type所帶的按鈕
-            Transform sprite = m_ButtonViceGrid.transform;
+            Transform grid = m_ButtonViceGrid.transform;
             for (int i = 0, max = type.Length; i < max; i++)
             {
                 int idx = (int)type[i];
                 Transform tra = m_ButtonVice[idx].transform;
-                tra.parent = sprite;
+                tra.parent = grid;
             }
             m_ButtonViceGrid.Reposition();
         }

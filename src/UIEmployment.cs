@@ -236,9 +236,9 @@ public class UIEmployment : MonoBehaviour
 
 		int value = m_ShowPlusValue[num];
 
-		bool str = useType == UseType.Addition;
+		bool add = useType == UseType.Addition;
 
-		if( str )
+		if( add )
 		{
 			if( m_TotalPoint >= MaxValue )
 				return;

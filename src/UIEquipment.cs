@@ -148,9 +148,9 @@ public class UIEquipment : MonoBehaviour
 
 			SetString( StringType.Point, point.ToString() );
 
-			var exp = mercenary.Explore;
+			var explore = mercenary.Explore;
 			// The point menu is hidden while the mercenary is on an expedition or has no points.
-			if( exp || point == 0 )
+			if( explore || point == 0 )
             {
                 m_UsePointButton.gameObject.SetActive( false );
             }
@@ -201,7 +201,7 @@ public class UIEquipment : MonoBehaviour
                 } ) );
             }
             
-            m_ExpeditionMessage.SetActive( exp );
+            m_ExpeditionMessage.SetActive( explore );
         }
 
         m_UnitImage.Clear();

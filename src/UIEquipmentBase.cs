@@ -36,7 +36,7 @@ public class UIEquipmentBase : MonoBehaviour
 	/// <summary>
 	/// Exclusive end of the skill labels: the loops cover Skill1 to Skill3.
 	/// </summary>
-	const int m_SkillCount = (int)UILabelType.Narrative;
+	const int m_SkillEndIndex = (int)UILabelType.Narrative;
 
     protected Item GetItem
     {
@@ -213,7 +213,7 @@ public class UIEquipmentBase : MonoBehaviour
 
 			// Skill label i maps to SkillClass i - Skill1; a slot beyond the skill array or empty
 			// gets blank text.
-			for( int i = m_SkillStartIndex; i < m_SkillCount; i++ )
+			for( int i = m_SkillStartIndex; i < m_SkillEndIndex; i++ )
 			{
 				var type = (UILabelType)i;
 
@@ -301,7 +301,7 @@ public class UIEquipmentBase : MonoBehaviour
                 SetUILabel( UILabelType.Narrative, str );
             }
 
-			for( int i = m_SkillStartIndex; i < m_SkillCount; i++ )
+			for( int i = m_SkillStartIndex; i < m_SkillEndIndex; i++ )
 			{
 				var type = (UILabelType)i;
 

@@ -68,9 +68,9 @@ public class UIEquipmentBody : UIEquipmentBase
 			{
 				if( saveData.GetUnlock( SaveData.UnlockType.Strengthen ) )
 				{
-					var uibagwindow = UIManager.Window<UIStrengthenWindow>();
+					var strengthenWindow = UIManager.Window<UIStrengthenWindow>();
 				
-					uibagwindow.SetData( data, () => { uimanager.GetWindow<UIEquipmentWindow>().Show(); } );
+					strengthenWindow.SetData( data, () => { uimanager.GetWindow<UIEquipmentWindow>().Show(); } );
 
 					uimanager.ShowWindow<UIStrengthenWindow>( UILayerType.Top );
 				}
@@ -83,9 +83,9 @@ public class UIEquipmentBody : UIEquipmentBase
 			{
 				if( saveData.GetUnlock( SaveData.UnlockType.Fusion ) )
 				{
-					var uibagwindow = UIManager.Window<UIFusionWindow>();
+					var fusionWindow = UIManager.Window<UIFusionWindow>();
 				
-					uibagwindow.SetData( data, () => { uimanager.GetWindow<UIEquipmentWindow>().Show(); }, mercenary );
+					fusionWindow.SetData( data, () => { uimanager.GetWindow<UIEquipmentWindow>().Show(); }, mercenary );
 
 					uimanager.ShowWindow<UIFusionWindow>( UILayerType.Top );
 				}

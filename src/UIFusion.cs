@@ -143,19 +143,19 @@ public class UIFusion : MonoBehaviour
         ItemData item =  (ItemData)m_TempItem[(int)ContentType.Item];
         var useType = item.UseViceType;
         var useStrengthen = useType == ItemData.ViceType.A;
-        EquipmentData copyA = (EquipmentData)m_TempItem[(int)ContentType.Base];
-        EquipmentData copyB = (EquipmentData)m_TempItem[(int)ContentType.Skill];
-        resultEquipment.SetData(copyA);
+        EquipmentData baseEquipment = (EquipmentData)m_TempItem[(int)ContentType.Base];
+        EquipmentData skillEquipment = (EquipmentData)m_TempItem[(int)ContentType.Skill];
+        resultEquipment.SetData(baseEquipment);
         // m_Consumption is true only when Fusion reports success and the item is of vice type A;
         // type C is passed to Fusion as a flag.
-        m_Consumption = resultEquipment.Fusion(copyB, useType == ItemData.ViceType.C) && useStrengthen;
+        m_Consumption = resultEquipment.Fusion(skillEquipment, useType == ItemData.ViceType.C) && useStrengthen;
         if (m_Consumption)
         {
             // A base already at max strengthen is reset to the plain base copy instead of going
             // past the cap.
             if (resultEquipment.IsMaxStrengthen && useStrengthen)
             {
-                resultEquipment.SetData(copyA);
+                resultEquipment.SetData(baseEquipment);
             }
             else
             {
@@ -220,9 +220,9 @@ public class UIFusion : MonoBehaviour
     private void Fusion(EquipmentData baseEqui, EquipmentData resultEqui, ItemData item, SaveData save)
     {
         m_AniPlaying = true;
-        EquipmentData copy = (EquipmentData) m_TempItem[(int) ContentType.Skill];
+        EquipmentData skillEquipment = (EquipmentData) m_TempItem[(int) ContentType.Skill];
         baseEqui.SetData(resultEqui);
-        save.RemoveItem(copy);
+        save.RemoveItem(skillEquipment);
         // Clears the second-equipment pick so the next fusion needs a new one, since the removed
         // piece no longer exists.
         m_TempItem[(int) ContentType.Skill] = null;

@@ -20,8 +20,8 @@ public class UIMercenaryField : MonoBehaviour {
 
 	[SerializeField] private UILabel[] m_UILabel = new UILabel[4];
 	[SerializeField] private UIButton[] m_UIButton = new UIButton[2];
-	private UIButton Button1 { get { return m_UIButton[0]; } }
-	private UIButton Button2 { get { return m_UIButton[1]; } }
+	private UIButton SelectButton { get { return m_UIButton[0]; } }
+	private UIButton DismissButton { get { return m_UIButton[1]; } }
 
 
 	/// <summary>
@@ -49,7 +49,7 @@ public class UIMercenaryField : MonoBehaviour {
 	/// Adds click handlers without removing old ones, so Clear must run first or a button would
 	/// fire once per earlier SetData.
 	/// </summary>
-	public void SetData(Mercenary mercenary, Action button1, Action button2) {
+	public void SetData(Mercenary mercenary, Action onSelect, Action onDismiss) {
 		TransformConversion tc = DataManager.GetPaperDoll().GetTransformConversion(mercenary.ImageName);
 		if (tc != null) {
 			tc.ApplyConversion(m_UIAvatar.transform, 1.8f);
@@ -75,26 +75,26 @@ public class UIMercenaryField : MonoBehaviour {
 		SetString(StringType.ContractTime, result, mercenary.Maturity);
 		m_PointSfx.SetActive(mercenary.Point > 0 ? true : false);
 		
-		if (button1 != null) {
-			Button1.onClick.Add(new EventDelegate(() => {
-				button1();
+		if (onSelect != null) {
+			SelectButton.onClick.Add(new EventDelegate(() => {
+				onSelect();
 			}));
 		}
-		if (button2 != null) {
-			Button2.onClick.Add(new EventDelegate(() => {
-				button2();
+		if (onDismiss != null) {
+			DismissButton.onClick.Add(new EventDelegate(() => {
+				onDismiss();
 			}));
 		}
 	}
 
 	/// <summary>
-	/// Button1 stays visible even when the row is disabled.
+	/// SelectButton stays visible even when the row is disabled.
 	/// </summary>
 	public void Enable(bool enable) {
 		for (int i = 0, max = m_UILabel.Length; i < max; i++) {
 			m_UILabel[i].gameObject.SetActive(enable);
 		}
-		Button2.gameObject.SetActive(enable);
+		DismissButton.gameObject.SetActive(enable);
 		m_UIAvatar.enabled = enable;
 		m_PointSfx.SetActive(enable);
 	}
@@ -103,8 +103,8 @@ public class UIMercenaryField : MonoBehaviour {
 	/// Drops both click lists and shows the row again, ready for a fresh SetData or Enable(false).
 	/// </summary>
 	public void Clear() {
-		Button1.onClick.Clear();
-		Button2.onClick.Clear();
+		SelectButton.onClick.Clear();
+		DismissButton.onClick.Clear();
 		Enable(true);
 	}
 }

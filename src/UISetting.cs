@@ -28,9 +28,9 @@ public class UISetting : MonoBehaviour {
 		m_Setting = DataManager.GetSaveData().GetSetting;
 
 		PopupAddItem();
-		string index = m_Setting.Language;
+		string languageType = m_Setting.Language;
 		var text = m_LanguageLabel;
-		string language = Localization.Get(index);
+		string language = Localization.Get(languageType);
 		m_LanguagePopup.value = language;
 		text.text = language;
 		m_LanguagePopup.onChange.Add(new EventDelegate(ChangeLanguage));
@@ -68,21 +68,21 @@ public class UISetting : MonoBehaviour {
 	/// key.
 	/// </summary>
 	private int UseIndex() {
-		string index = m_LanguagePopup.value;
-		return m_LanguagePopup.items.IndexOf(index);
+		string languageName = m_LanguagePopup.value;
+		return m_LanguagePopup.items.IndexOf(languageName);
 	}
 
 	private void ChangeLanguage() {
 		int useIndex = UseIndex();
 		string language = Localization.language;
-		string index = m_LanguageData.LanguageType[useIndex];
+		string languageType = m_LanguageData.LanguageType[useIndex];
 
-		if (index == language) {
+		if (languageType == language) {
 			return;
 		}
 		// After switching language the list is rebuilt in the new language and reselected by the
 		// same position.
-		m_Setting.ChangeLanguage(index);
+		m_Setting.ChangeLanguage(languageType);
 		m_LanguagePopup.Clear();
 		PopupAddItem();
 		var text = m_LanguageLabel;
@@ -115,9 +115,9 @@ public class UISetting : MonoBehaviour {
 
 	private void ChangeReturnPrompt() {
 		bool value = m_ReturnPrompt.value;
-		bool flag = !(m_Setting.ReturnPrompt == value);
+		bool changed = !(m_Setting.ReturnPrompt == value);
 
-		if (!flag) {
+		if (!changed) {
 			return;
 		}
 		m_Setting.ReturnPrompt = value;

@@ -88,17 +88,17 @@ public class UnitImage : ScenesObject{
 		SetMainTexture(m_Unit, mercenaryTexture);
 
 		Texture weaponTexture;
-		PaperDoll.TransformRecord t;
+		PaperDoll.TransformRecord transformRecord;
 		bool special;
-		if( mercenary.GetWeaponTexture(out weaponTexture, out t, out special) )
+		if( mercenary.GetWeaponTexture(out weaponTexture, out transformRecord, out special) )
 		{
 			SetMainTexture(m_Weapon, weaponTexture);
 			if( special )
 			{
 				m_SpecialWeaponSfx = DataManager.GetSpecialWeaponSfx(weaponTexture.name, m_Weapon.gameObject );
 			}
-			if( t != null )
-				t.UseTransformRecord(m_Weapon.transform);
+			if( transformRecord != null )
+				transformRecord.UseTransformRecord(m_Weapon.transform);
 		}
 		else
 		{
