@@ -276,7 +276,7 @@ public class UIBagList : Bag
             else
             {
                 YesModalViewWindow.ShowPopup(LocalizationUtils.
-                    Format("UnlockNeed", 2));
+                    Format("UnlockNeed", SaveData.m_UnlockStrengthenAndMercenary2));
             }
         }
         else if (type == PopupType.Fusion)
@@ -290,7 +290,7 @@ public class UIBagList : Bag
             else
             {
                 YesModalViewWindow.ShowPopup(LocalizationUtils.
-                    Format("UnlockNeed", 5));
+                    Format("UnlockNeed", SaveData.m_UnlockFusion));
             }
         }
         else if (type == PopupType.Sold)

@@ -76,7 +76,7 @@ public class UIEquipmentBody : UIEquipmentBase
 				}
 				else
 				{
-					YesModalViewWindow.ShowPopup( LocalizationUtils.Format( "UnlockNeed", 2 ) );
+					YesModalViewWindow.ShowPopup( LocalizationUtils.Format( "UnlockNeed", SaveData.m_UnlockStrengthenAndMercenary2 ) );
 				}
 			}
 			else if( uiEquipmentType == UIEquipmentType.Fusion )
@@ -91,7 +91,7 @@ public class UIEquipmentBody : UIEquipmentBase
 				}
 				else
 				{
-					YesModalViewWindow.ShowPopup( LocalizationUtils.Format( "UnlockNeed", 5 ) );
+					YesModalViewWindow.ShowPopup( LocalizationUtils.Format( "UnlockNeed", SaveData.m_UnlockFusion ) );
 				}
 			}
 		}

@@ -54,10 +54,10 @@ public class UIFusion : MonoBehaviour
     }
     private UIAnimation m_UIAnimation;
     private const string m_FusionSuccess = "UIFusion_success";
-    private const int BaseIndex = 0;
-    private const int SkillIndex = 1;
-    private const int ItemIndex = 2;
-    private const int ResultIndex = 3;
+    private const int BaseIndex = (int)ContentType.Base;
+    private const int SkillIndex = (int)ContentType.Skill;
+    private const int ItemIndex = (int)ContentType.Item;
+    private const int ResultIndex = (int)ContentType.Result;
     private bool m_Consumption;
 
     public void Init(EquipmentData data, UIFusionWindow window)
@@ -89,8 +89,8 @@ public class UIFusion : MonoBehaviour
                         usetype.m_ExcludeItem = data;
                         itemBag.SetData((item)=>
                         {
-                            m_TempItem[1] = item;
-                            m_UIEquipmentContent[1].SetData(item);
+                            m_TempItem[SkillIndex] = item;
+                            m_UIEquipmentContent[SkillIndex].SetData(item);
                             UpdateUI();
                             uiManager.HideWindow<UIItemBagWindow>();
                         }, usetype);
@@ -104,8 +104,8 @@ public class UIFusion : MonoBehaviour
                         usetype.m_ItemType = ItemType.Fusion;
                         itemBag.SetData((item) =>
                         {
-                            m_TempItem[2] = item;
-                            m_UIEquipmentContent[2].SetData(item);
+                            m_TempItem[ItemIndex] = item;
+                            m_UIEquipmentContent[ItemIndex].SetData(item);
                             UpdateUI();
                             uiManager.HideWindow<UIItemBagWindow>();
                         }, usetype);

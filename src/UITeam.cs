@@ -65,7 +65,7 @@ public class UITeam : MonoBehaviour {
 				int exp = mercenary.Loyalty;
 				save.AddExp(exp);
 
-				for (int i = 0; i < 3; i++) {
+				for (int i = 0; i < (int)EquipmentType.Count; i++) {
 					EquipmentType type = (EquipmentType)i;
 					EquipmentData ed = mercenary.GetEquipment(type);
 					save.AddItem(ed);
