@@ -47,7 +47,7 @@ public class UIEquipment : MonoBehaviour
 	{
 		var num = (int)type;
 
-		if( m_UILabel.Length > num && m_UILabel[(int)type] != null )
+		if( m_UILabel.Length > num && m_UILabel[num] != null )
 		{
 			if( type != StringType.Name &&
 				type != StringType.Attack && 

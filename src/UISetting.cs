@@ -29,10 +29,9 @@ public class UISetting : MonoBehaviour {
 
 		PopupAddItem();
 		string languageType = m_Setting.Language;
-		var text = m_LanguageLabel;
 		string language = Localization.Get(languageType);
 		m_LanguagePopup.value = language;
-		text.text = language;
+		m_LanguageLabel.text = language;
 		m_LanguagePopup.onChange.Add(new EventDelegate(ChangeLanguage));
 
 		AudioManager am = Singleton<AudioManager>.Instance;
@@ -85,10 +84,9 @@ public class UISetting : MonoBehaviour {
 		m_Setting.ChangeLanguage(languageType);
 		m_LanguagePopup.Clear();
 		PopupAddItem();
-		var text = m_LanguageLabel;
 		string lang = m_LanguagePopup.items[useIndex];
 		m_LanguagePopup.value = lang;
-		text.text = lang;
+		m_LanguageLabel.text = lang;
 		UIManager.Window<UIMenuWindow>().UpdateData(null);
 		Save();
 	}

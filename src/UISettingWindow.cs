@@ -42,7 +42,6 @@ public class UISettingWindow : UIWindowController {
 	}
 
 	public override UIAnimation uiAnimation() {
-		UIAnimation ui = UIAnimation.Get(content.gameObject);
-		return ui;
+		return UIAnimation.Get(content.gameObject);
 	}
 }

@@ -55,7 +55,6 @@ public class UIStrengthenWindow : UIWindowController {
 	}
 
 	public override UIAnimation uiAnimation() {
-		UIAnimation ui = UIAnimation.Get(content.gameObject);
-		return ui;
+		return UIAnimation.Get(content.gameObject);
 	}
 }

@@ -49,7 +49,6 @@ public class UITeamWindow : UIWindowController {
 	}
 
 	public override UIAnimation uiAnimation() {
-		UIAnimation ui = UIAnimation.Get(content.gameObject);
-		return ui;
+		return UIAnimation.Get(content.gameObject);
 	}
 }
