@@ -240,7 +240,7 @@ namespace utls
             }
             for (int Times = 0; Times < xLength; Times++)
             {
-                Number2 = (int)(number / i);
+                Number2 = number / i;
                 number -= Number2 * i;
                 i /= 10;
                 sb.Append(Maths.cNumber[Number2]);

@@ -40,7 +40,7 @@ namespace utls
 
             // Under an inactive parent (ModelManager's holder) the copy gets no Awake, so a pool
             // template stays untouched until it is copied again.
-            GameObject go = Object.Instantiate(prefab, parent) as GameObject;
+            GameObject go = Object.Instantiate(prefab, parent);
             // The clone keeps the prefab's name, without Unity's "(Clone)" suffix.
             go.name = prefab.name;
             go.SetActive(!inactive);

@@ -36,7 +36,7 @@ namespace UnityEngine
                 PlayerLoop.SetAssetKind(clone, false);
                 PlayerLoop.HierarchyChanged(clone);
             }
-            return original is Component oc ? (Object)map[oc] : clone;
+            return original is Component oc ? map[oc] : clone;
         }
 
         static GameObject CreateTree(GameObject src, Dictionary<Object, Object> map)
