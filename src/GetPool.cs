@@ -79,8 +79,7 @@ public static class GetPool<T> where T : MonoBehaviour
             m_PoolKeys[id] = key;
         }
 
-        GameObject go = obj.gameObject;
-        go.SetActive(false);
+        obj.gameObject.SetActive(false);
         Transform holder = Holder;
         if (obj.transform.parent != holder)
         {
