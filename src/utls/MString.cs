@@ -617,7 +617,7 @@ namespace utls
             List<string> output = new List<string>();
             int startword = 0;
             int endword = 0;
-            List<int> commads = new List<int>();
+            List<int> commas = new List<int>();
 
             for (int i = 0; i < json.Length; i++)
             {
@@ -631,28 +631,28 @@ namespace utls
                 }
                 else if (json[i] == ParseMark[2])
                 {
-                    commads.Add(i);
+                    commas.Add(i);
                 }
             }
 
             // With two or more commas, the first item runs from after '[' to the first comma,
             // middle items lie between commas, and the last runs from the final comma to ']'.
             // "[a,b,c]" gives "a", "b" and "c".
-            if (commads.Count >= 2)
+            if (commas.Count >= 2)
             {
-                output.Add(json.Substring(startword + 1, commads[0] - (startword + 1)));
+                output.Add(json.Substring(startword + 1, commas[0] - (startword + 1)));
 
-                for (int i = 0, length = commads.Count - 1; i < length; i++)
+                for (int i = 0, length = commas.Count - 1; i < length; i++)
                 {
-                    output.Add(json.Substring(commads[i] + 1, commads[i + 1] - (commads[i] + 1)));
+                    output.Add(json.Substring(commas[i] + 1, commas[i + 1] - (commas[i] + 1)));
                 }
 
-                output.Add(json.Substring(commads[commads.Count - 1] + 1, endword - (commads[commads.Count - 1] + 1)));
+                output.Add(json.Substring(commas[commas.Count - 1] + 1, endword - (commas[commas.Count - 1] + 1)));
             }
-            else if (commads.Count == 1)
+            else if (commas.Count == 1)
             {
-                output.Add(json.Substring(startword + 1, commads[0] - (startword + 1)));
-                output.Add(json.Substring(commads[0] + 1, endword - (commads[0] + 1)));
+                output.Add(json.Substring(startword + 1, commas[0] - (startword + 1)));
+                output.Add(json.Substring(commas[0] + 1, endword - (commas[0] + 1)));
             }
             else
             {
