@@ -222,13 +222,13 @@ namespace utls
                 number = -number;
             }
 
-            int Number2 = -1;
-            int Length = number;
+            int digit = -1;
+            int rest = number;
             int xLength = 1;
 
-            while (Length / 10 != 0)
+            while (rest / 10 != 0)
             {
-                Length /= 10;
+                rest /= 10;
                 xLength++;
             }
 
@@ -240,10 +240,10 @@ namespace utls
             }
             for (int Times = 0; Times < xLength; Times++)
             {
-                Number2 = number / i;
-                number -= Number2 * i;
+                digit = number / i;
+                number -= digit * i;
                 i /= 10;
-                sb.Append(Maths.cNumber[Number2]);
+                sb.Append(Maths.cNumber[digit]);
             }
         }
         #endregion
