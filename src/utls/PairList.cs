@@ -24,11 +24,11 @@ namespace utls
         /// A missing key returns default(T2), so a stored default value and an absent key look the
         /// same.
         /// </summary>
-        public T2 this[T index]
+        public T2 this[T key]
         {
             get
             {
-                int Index = IndexOf(index);
+                int Index = IndexOf(key);
                 if (Index != -1)
                     return list[Index].Value;
                 else
@@ -36,11 +36,11 @@ namespace utls
             }
         }
 
-        public T this[T2 index]
+        public T this[T2 value]
         {
             get
             {
-                int Index = IndexOf(index);
+                int Index = IndexOf(value);
                 if (Index != -1)
                     return list[Index].Key;
                 else
