@@ -222,13 +222,13 @@ namespace utls
                 number = -number;
             }
 
-            int Number2 = -1;
-            int Length = number;
+            int digit = -1;
+            int rest = number;
             int xLength = 1;
 
-            while (Length / 10 != 0)
+            while (rest / 10 != 0)
             {
-                Length /= 10;
+                rest /= 10;
                 xLength++;
             }
 
@@ -240,10 +240,10 @@ namespace utls
             }
             for (int Times = 0; Times < xLength; Times++)
             {
-                Number2 = (int)(number / i);
-                number -= Number2 * i;
+                digit = number / i;
+                number -= digit * i;
                 i /= 10;
-                sb.Append(Maths.cNumber[Number2]);
+                sb.Append(Maths.cNumber[digit]);
             }
         }
         #endregion
@@ -617,7 +617,7 @@ namespace utls
             List<string> output = new List<string>();
             int startword = 0;
             int endword = 0;
-            List<int> commads = new List<int>();
+            List<int> commas = new List<int>();
 
             for (int i = 0; i < json.Length; i++)
             {
@@ -631,28 +631,28 @@ namespace utls
                 }
                 else if (json[i] == ParseMark[2])
                 {
-                    commads.Add(i);
+                    commas.Add(i);
                 }
             }
 
             // With two or more commas, the first item runs from after '[' to the first comma,
             // middle items lie between commas, and the last runs from the final comma to ']'.
             // "[a,b,c]" gives "a", "b" and "c".
-            if (commads.Count >= 2)
+            if (commas.Count >= 2)
             {
-                output.Add(json.Substring(startword + 1, commads[0] - (startword + 1)));
+                output.Add(json.Substring(startword + 1, commas[0] - (startword + 1)));
 
-                for (int i = 0, length = commads.Count - 1; i < length; i++)
+                for (int i = 0, length = commas.Count - 1; i < length; i++)
                 {
-                    output.Add(json.Substring(commads[i] + 1, commads[i + 1] - (commads[i] + 1)));
+                    output.Add(json.Substring(commas[i] + 1, commas[i + 1] - (commas[i] + 1)));
                 }
 
-                output.Add(json.Substring(commads[commads.Count - 1] + 1, endword - (commads[commads.Count - 1] + 1)));
+                output.Add(json.Substring(commas[commas.Count - 1] + 1, endword - (commas[commas.Count - 1] + 1)));
             }
-            else if (commads.Count == 1)
+            else if (commas.Count == 1)
             {
-                output.Add(json.Substring(startword + 1, commads[0] - (startword + 1)));
-                output.Add(json.Substring(commads[0] + 1, endword - (commads[0] + 1)));
+                output.Add(json.Substring(startword + 1, commas[0] - (startword + 1)));
+                output.Add(json.Substring(commas[0] + 1, endword - (commas[0] + 1)));
             }
             else
             {
