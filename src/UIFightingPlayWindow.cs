@@ -60,7 +60,7 @@ public class UIFightingPlayWindow : UIWindowController
             content.gameObject.SetActive(true);
             content.ShowMercenary(m_FightingProcess);
             //打开战斗界面时，屏幕常亮（-2代表屏幕休眠）
-            Screen.sleepTimeout = -1;
+            Screen.sleepTimeout = SleepTimeout.NeverSleep;
         }
     }
 
@@ -72,7 +72,7 @@ public class UIFightingPlayWindow : UIWindowController
             content.gameObject.SetActive(false);
             m_FightingProcess = null;
             //退出战斗界面，回复屏幕休眠
-            Screen.sleepTimeout = -2;
+            Screen.sleepTimeout = SleepTimeout.SystemSetting;
             // Pause may have left timeScale at 0; it is reset so the rest of the game does not
             // stay frozen.
             if (Time.timeScale != 1.0f)
