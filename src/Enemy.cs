@@ -103,12 +103,11 @@ public class Enemy : UnitBase {
         }
 
         // Chance is a percentage; 100 or more always drops.
-        bool _new = (m_DropData.Chance * 0.01f) >= Random.value;
-        if (_new) {
+        if ((m_DropData.Chance * 0.01f) >= Random.value) {
             // Tries equipment first and falls back to a plain item.
             Item equi = m_DropData.GenerateEqui(0);
             if (equi == null) {
-                equi =  (Item)m_DropData.GenerateItem();
+                equi = m_DropData.GenerateItem();
             }
             return equi;
         }

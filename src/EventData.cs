@@ -225,10 +225,6 @@ public class EventData : GenerateID
         bool isUpgrade = value > 0;
 
         EventType type = Type;
-        EventType Str = EventType.Str;
-        EventType Int = EventType.Int;
-        EventType Dex = EventType.Dex;
-        EventType Luk = EventType.Luk;
 
         if (type != EventType.Item)
         {
@@ -266,17 +262,17 @@ public class EventData : GenerateID
                         isTrap = true;
                     }
                 }
-                else if (type == Str || type == Int || type == Dex || type == Luk)
+                else if (type == EventType.Str || type == EventType.Int || type == EventType.Dex || type == EventType.Luk)
                 {
                     string tname = Localization.Get(type.ToString());
 
-                    if (type == Str)
+                    if (type == EventType.Str)
                         mercenary[i].Str += value;
-                    else if (type == Int)
+                    else if (type == EventType.Int)
                         mercenary[i].Int += value;
-                    else if (type == Dex)
+                    else if (type == EventType.Dex)
                         mercenary[i].Dex += value;
-                    else if (type == Luk)
+                    else if (type == EventType.Luk)
                         mercenary[i].Luk += value;
 
                     if (isUpgrade)

@@ -17,7 +17,7 @@ public class UICombatRecord : MonoBehaviour
         {
             UICombatRecordLog data = GetPool<UICombatRecordLog>.Get(32);
             data.transform.parent = grid;
-            LogRecords logData = (LogRecords)reocrdDatas[i];
+            LogRecords logData = reocrdDatas[i];
 
             TimeData[] times = logData.Time;
             // Shows the last time entry and last status; an empty array would throw here.

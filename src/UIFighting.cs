@@ -235,8 +235,6 @@ public class UIFighting : MonoBehaviour
 
 		Transform tf = m_UIGrid.transform;
 		int c = m_UIFightingLog.Count;
-		// Always equals c; new entries start after those already shown.
-		int l = c == 0 ? 0 : c == 1 ? 1 : c;
 		bool isBattle = false;
 		bool isEvent = false;
 
@@ -259,7 +257,8 @@ public class UIFighting : MonoBehaviour
 				}
 			}
 		}
-		for (int i = l; i < logCount; i++) 
+		// New entries start after those already shown.
+		for (int i = c; i < logCount; i++) 
 		{
 			System.DateTime time = logRecords.Time[i].Time;
 			// In live mode, entries stamped in the future wait for a later tick.

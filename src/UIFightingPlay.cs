@@ -491,8 +491,7 @@ public class UIFightingPlay : MonoBehaviour
         };
         eventObject.NextTweenPos(from, to, () =>
         {
-            SceneControl ctrl = m_SceneControl;
-            if (ctrl != null)
+            if (m_SceneControl != null)
             {
                 m_SceneControl.SpeedChange(eventData.TriggerDelay);
             }
