@@ -519,10 +519,10 @@ public class FightingData
                             {
                                 newEnemy.SetName(nameKey);
                             }
-                            string iamgeName = node.ImageName;
-                            if (!string.IsNullOrEmpty(iamgeName))
+                            string imageName = node.ImageName;
+                            if (!string.IsNullOrEmpty(imageName))
                             {
-                                newEnemy.ImageName = iamgeName;
+                                newEnemy.ImageName = imageName;
                             }
                         }
                     }

@@ -11,13 +11,13 @@ public class UICombatRecord : MonoBehaviour
 
     public void Init()
     {
-        List<LogRecords> reocrdDatas = DataManager.GetSaveData().GetLogRecords;
+        List<LogRecords> recordDatas = DataManager.GetSaveData().GetLogRecords;
         Transform grid = m_UIGrid.transform;
-        for (int i = 0, max = reocrdDatas.Count; i < max; i++)
+        for (int i = 0, max = recordDatas.Count; i < max; i++)
         {
             UICombatRecordLog data = GetPool<UICombatRecordLog>.Get(32);
             data.transform.parent = grid;
-            LogRecords logData = reocrdDatas[i];
+            LogRecords logData = recordDatas[i];
 
             TimeData[] times = logData.Time;
             // Shows the last time entry and last status; an empty array would throw here.

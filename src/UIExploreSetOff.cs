@@ -44,7 +44,7 @@ public class UIExploreSetOff : UIExplore
 		}
 	}
 
-	UIButton SifficultyUp
+	UIButton DifficultyUp
 	{
 		get
 		{
@@ -52,7 +52,7 @@ public class UIExploreSetOff : UIExplore
 		}
 	}
 
-	UIButton SifficultyDown
+	UIButton DifficultyDown
 	{
 		get
 		{
@@ -107,13 +107,13 @@ public class UIExploreSetOff : UIExplore
 				bool active = false;
 				string mercenaryName = string.Empty;
 				UIToggle uiToggle = m_UIToggle[i];
-				List<EventDelegate> evetList = uiToggle.onChange;
+				List<EventDelegate> eventList = uiToggle.onChange;
 				GameObject go = uiToggle.gameObject;
 				UnitImage ui = m_UnitImage[i];
 				// Registered once; the closure keeps this slot's toggle and image.
-				if(evetList.Count == 0)
+				if(eventList.Count == 0)
 				{
-					evetList.Add(new EventDelegate(() => {
+					eventList.Add(new EventDelegate(() => {
 						if(uiToggle.value)
 						{
 							PlayAnimation(ui,m_AniReady);
@@ -148,7 +148,7 @@ public class UIExploreSetOff : UIExplore
 			}));
 		}
 
-		bool sifficultyUp = save.GetUnlock(SaveData.UnlockType.SifficultyUp);
+		bool difficultyUp = save.GetUnlock(SaveData.UnlockType.SifficultyUp);
 		// PopupList1 having no handlers marks the first init, so the button handlers are added
 		// once; the stage list is built on every init, so stages cleared since then are listed.
 		bool firstInit = PopupList1.onChange.Count == 0;
@@ -187,7 +187,7 @@ public class UIExploreSetOff : UIExplore
 				if(!string.IsNullOrEmpty(name))
 				{
 					Title1 = Localization.Get(name);
-					UpdateSifficultyUpLevel(save,name);
+					UpdateDifficultyUpLevel(save,name);
 					PopupListReset(stage,name);
 					m_SifficultyUpObj.SetActive(save.GetUnlock(SaveData.UnlockType.SifficultyUp));
 					ChangeColor(ButtonType.Floor,true);
@@ -203,16 +203,16 @@ public class UIExploreSetOff : UIExplore
 					ChangeColor(ButtonType.Fighting,true);
 				}
 			}));
-			SifficultyUp.onClick.Add(new EventDelegate(() => {
-				SifficultyUpDown(save,true);
+			DifficultyUp.onClick.Add(new EventDelegate(() => {
+				DifficultyUpDown(save,true);
 			}));
-			SifficultyDown.onClick.Add(new EventDelegate(() => {
-				SifficultyUpDown(save,false);
+			DifficultyDown.onClick.Add(new EventDelegate(() => {
+				DifficultyUpDown(save,false);
 			}));
 		}
 
 		// Difficulty controls show only when unlocked and a stage is chosen.
-		m_SifficultyUpObj.SetActive(sifficultyUp && HaveSelectStage());
+		m_SifficultyUpObj.SetActive(difficultyUp && HaveSelectStage());
 	}
 
 	void PlayAnimation (UnitImage unitImage, string clipName, Action onFinish = null)
@@ -357,17 +357,17 @@ public class UIExploreSetOff : UIExplore
 		return !string.IsNullOrEmpty(PopupList1.value);
 	}
 
-	void SifficultyUpDown (SaveData save, bool up)
+	void DifficultyUpDown (SaveData save, bool up)
 	{
 		string stageName = PopupList1.value;
 		if(!string.IsNullOrEmpty(stageName))
 		{
 			save.StageDifficulty(stageName,up ? 1 : -1);
-			UpdateSifficultyUpLevel(save,stageName);
+			UpdateDifficultyUpLevel(save,stageName);
 		}
 	}
 
-	void UpdateSifficultyUpLevel (SaveData save,string stageName)
+	void UpdateDifficultyUpLevel (SaveData save,string stageName)
 	{
 		m_SifficultyUpLevel.text = string.Format("Lv{0}",save.StageDifficulty(stageName,-5));
 	}
