@@ -306,8 +306,8 @@ public partial class Fighting : MonoBehaviour {
                     fightingData.RemoveEnemy(enemys);
 
                     // 戰鬥紀錄
-                    bool parentFight = true;
-                    bool victoryFight = true;
+                    bool enemyAlive = true;
+                    bool mercenaryAlive = true;
 
                     AddLog(ref log, null, useSpace: false, useLine: true, timeData: timeData, time: nowTime);
                     AddEncounterType(encounterType, EncounterType.Battle);
@@ -357,10 +357,10 @@ public partial class Fighting : MonoBehaviour {
                     };
 
                     // 冒險家 攻擊
-                    System.Action<UnitBase> parentAttack = (unit) => {
+                    System.Action<UnitBase> attackMercenary = (unit) => {
                         if (unit.Status != Status.Stun) {
-                            string parentLog = OnAttack(UnitType.Mercenary, out skillLog, out display, out isDeath, unit, enemys);
-                            addLog(parentLog, skillLog, display);
+                            string mercenaryLog = OnAttack(UnitType.Mercenary, out skillLog, out display, out isDeath, unit, enemys);
+                            addLog(mercenaryLog, skillLog, display);
                             if (isDeath) {
                                 string death = Localization.Get("MercenaryIsDeath", true);
                                 AddLogNoSpace(ref death);
@@ -371,7 +371,7 @@ public partial class Fighting : MonoBehaviour {
                     };
 
                     // 敵人 攻擊
-                    System.Action<UnitBase> enemyAttack = (unit) => {
+                    System.Action<UnitBase> attackEnemy = (unit) => {
                         if (unit.Status != Status.Stun) {
                             string enemyLog = OnAttack(UnitType.Enemy, out skillLog, out display, out isDeath, unit, enemys);
                             addLog(enemyLog, skillLog, display);
@@ -381,23 +381,22 @@ public partial class Fighting : MonoBehaviour {
                     };
 
                     // 動作 循環
-                    for (int i = 0; parentFight && victoryFight && i < 20; i++) {
-                        fightingData.ActionCost(parentAttack, enemyAttack, out parentFight, out victoryFight);
+                    for (int i = 0; enemyAlive && mercenaryAlive && i < 20; i++) {
+                        fightingData.ActionCost(attackMercenary, attackEnemy, out enemyAlive, out mercenaryAlive);
                     }
 
                     // 戰鬥結束
                     m_FightingProcess.SetEnemyImageMercenarySurvive(mercenary, enemys);
                     fightingData.MercenaryCostReset();
 
-                    // parentFight still true means the mercenaries lived, labelled with the key as
-                    // it stands.
-                    string isSurvive = parentFight ? Localization.Get("MercenaryDeath", true) : Localization.Get("EnemyDeath", true);
-                    log += string.Format("{0}! {1}", Localization.Get("BattleEnd", true), isSurvive);
-                    AddLog(ref log, useSpace: !victoryFight);
+                    // enemyAlive still true means the mercenaries fell, or the rounds ran out.
+                    string deathLog = enemyAlive ? Localization.Get("MercenaryDeath", true) : Localization.Get("EnemyDeath", true);
+                    log += string.Format("{0}! {1}", Localization.Get("BattleEnd", true), deathLog);
+                    AddLog(ref log, useSpace: !mercenaryAlive);
 
                     // A lost battle ends the trip, discards all loot collected so far and skips
                     // remaining battles.
-                    if (!victoryFight) {
+                    if (!mercenaryAlive) {
                         victory = false;
                         dropData.Clear();
 
@@ -420,7 +419,7 @@ public partial class Fighting : MonoBehaviour {
                         }
 
                         // 紀錄總獲得經驗值
-                        mercenaryForLoop((mer, last, index) => {
+                        mercenaryForLoop((mer, notLast, index) => {
                             // Only survivors gain experience, each receiving the full total rather
                             // than a share.
                             if (!mer.IsDeath) {

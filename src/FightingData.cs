@@ -219,11 +219,10 @@ public class FightingData
     }
 
     public void ActionCost(Action<UnitBase> enemyAction, Action<UnitBase> mercenaryAction,
-        out bool enemyDeath, out bool mercenaryDeath)
+        out bool enemyAlive, out bool mercenaryAlive)
     {
-        // Despite their names, these flags come back false when every unit of that side is dead,
-        // and true otherwise.
-        enemyDeath = mercenaryDeath = true;
+        // These flags come back false when every unit of that side is dead, and true otherwise.
+        enemyAlive = mercenaryAlive = true;
         int enemyTotal = 0, mercenaryTotal = 0;
         int enemyCount = 0, mercenaryCount = 0;
         int order_count = m_ActionOrder.Count;
@@ -254,7 +253,7 @@ public class FightingData
                     // this round.
                     if (enemyTotal == enemyCount)
                     {
-                        enemyDeath = false;
+                        enemyAlive = false;
                         break;
                     }
                 }
@@ -270,7 +269,7 @@ public class FightingData
                     ++mercenaryCount;
                     if (mercenaryTotal == mercenaryCount)
                     {
-                        mercenaryDeath = false;
+                        mercenaryAlive = false;
                         break;
                     }
                 }
@@ -282,8 +281,8 @@ public class FightingData
         }
         // A unit killed after its own turn is not counted above, so each side is looked at again
         // when the round ends: a side with no living unit left comes back false.
-        enemyDeath = m_ActionOrder.Exists(x => x.m_Unit is Enemy && !x.m_Unit.IsDeath);
-        mercenaryDeath = m_ActionOrder.Exists(x => x.m_Unit is Mercenary && !x.m_Unit.IsDeath);
+        enemyAlive = m_ActionOrder.Exists(x => x.m_Unit is Enemy && !x.m_Unit.IsDeath);
+        mercenaryAlive = m_ActionOrder.Exists(x => x.m_Unit is Mercenary && !x.m_Unit.IsDeath);
     }
     #region 紀錄文
 
