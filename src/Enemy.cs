@@ -36,11 +36,11 @@ public class Enemy : UnitBase {
 
     public int Exp {
         get {
-            int x = m_DropData != null ? m_DropData.Exp : 0;
-            float y = Level;
+            int dropExp = m_DropData != null ? m_DropData.Exp : 0;
+            float level = Level;
             // The formula is level²·0.1 + dropExp·(1 + 0.1·level), rounded down. Example: level 10
             // with dropExp 50 gives 10 + 100 = 110.
-            float exp = y * y * 0.1f + (x * (1 + 0.1f * y));
+            float exp = level * level * 0.1f + (dropExp * (1 + 0.1f * level));
             return Mathf.FloorToInt(exp);
         }
     }

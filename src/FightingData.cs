@@ -430,7 +430,7 @@ public class FightingData
         }
         #endregion
         #region 產生遭遇組合
-        var enemys = DataManager.GetUnitData(UnitType.Enemy);
+        var enemyData = DataManager.GetUnitData(UnitType.Enemy);
         m_Enemys = new List<Enemy[]>(battleTotal);
         m_EnemyGroupName = new List<string>(battleTotal);
         List<EnemyGroup> enemyGroups = m_StageData.GetEnemyGroup;
@@ -493,11 +493,11 @@ public class FightingData
                         levelData.Add(UnitDataObject.FindEnemyLevelData(nowLevel));
                     }
                 }
-                Enemy[] g = new Enemy[unitBase.Count];
+                Enemy[] groupEnemys = new Enemy[unitBase.Count];
                 for (int j = 0, baseCount = unitBase.Count; j < baseCount; ++j)
                 {
                     Enemy newEnemy = new Enemy();
-                    SkillSave skillSave = enemys.GetSkillData(unitBase[j]).Value;
+                    SkillSave skillSave = enemyData.GetSkillData(unitBase[j]).Value;
                     UseSkill useSkill = UseSkill.Default;
                     if (!skillSave.IsNull())
                     {
@@ -505,9 +505,9 @@ public class FightingData
                     }
                     // levelData is indexed per enemy in the group, so it needs at least as many
                     // entries as GetEnemys.
-                    newEnemy.SetData(unitBase[j], levelData[j], enemys.GetDropData(unitBase[j]), useSkill);
+                    newEnemy.SetData(unitBase[j], levelData[j], enemyData.GetDropData(unitBase[j]), useSkill);
                     newEnemy.SetNumber(j + 1);
-                    SwitchImage swi = enemys.GetSwitchImage(unitBase[j]);
+                    SwitchImage swi = enemyData.GetSwitchImage(unitBase[j]);
                     if (swi.HaveSwitchImage)
                     {
                         SwitchImage.SwitchImageContent node = swi.GetSwitchImage(newEnemy.Level);
@@ -525,9 +525,9 @@ public class FightingData
                             }
                         }
                     }
-                    g[j] = newEnemy;
+                    groupEnemys[j] = newEnemy;
                 }
-                m_Enemys.Add(g);
+                m_Enemys.Add(groupEnemys);
                 m_EnemyGroupName.Add(enemyGroup.GroupName);
                 // Stops the floor at the boss. This only triggers on the last slot, since the boss
                 // is assigned only there.

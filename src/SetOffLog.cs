@@ -63,9 +63,9 @@ public class SetOffLog
                 {
                     m_EquipmentSave = new List<EquipmentSave>(32);
                 }
-                var itemData = (EquipmentData)dropData[i];
+                var equipmentData = (EquipmentData)dropData[i];
                 EquipmentSave equipmentSave = EquipmentSave.Default;
-                equipmentSave = equipmentSave.SetData(itemData);
+                equipmentSave = equipmentSave.SetData(equipmentData);
                 m_EquipmentSave.Add(equipmentSave);
             }
             else
@@ -74,9 +74,9 @@ public class SetOffLog
                 {
                     m_ItemSave = new List<ItemSave>(32);
                 }
-                var itemData2 = (ItemData)dropData[i];
+                var itemData = (ItemData)dropData[i];
                 ItemSave itemSave = ItemSave.Default;
-                itemSave = itemSave.SetData(itemData2);
+                itemSave = itemSave.SetData(itemData);
                 m_ItemSave.Add(itemSave);
             }
         }
@@ -140,24 +140,24 @@ public class SetOffLog
                 // Rebuilt only when the array is missing, as after deserialization: equipment
                 // comes first, then items, so mixed drops come back grouped by kind. With no saved
                 // drops the array stays null.
-                int count = (m_EquipmentSave != null) ? m_EquipmentSave.Count : 0;
-                int count2 = (m_ItemSave != null) ? m_ItemSave.Count : 0;
-                int num = count + count2;
-                if (num != 0)
+                int equipmentCount = (m_EquipmentSave != null) ? m_EquipmentSave.Count : 0;
+                int itemCount = (m_ItemSave != null) ? m_ItemSave.Count : 0;
+                int dropCount = equipmentCount + itemCount;
+                if (dropCount != 0)
                 {
-                    m_DropData = new Item[num];
-                    if (count > 0)
+                    m_DropData = new Item[dropCount];
+                    if (equipmentCount > 0)
                     {
-                        for (int i = 0; i < count; i++)
+                        for (int i = 0; i < equipmentCount; i++)
                         {
                             m_DropData[i] = m_EquipmentSave[i].GetEquipment();
                         }
                     }
-                    if (count2 > 0)
+                    if (itemCount > 0)
                     {
-                        for (int i = 0; i < count2; i++)
+                        for (int i = 0; i < itemCount; i++)
                         {
-                            m_DropData[count + i] = m_ItemSave[i].GetItem();
+                            m_DropData[equipmentCount + i] = m_ItemSave[i].GetItem();
                         }
                     }
                 }

@@ -109,14 +109,14 @@ public class UIExploreSetOff : UIExplore
 				UIToggle uiToggle = m_UIToggle[i];
 				List<EventDelegate> eventList = uiToggle.onChange;
 				GameObject go = uiToggle.gameObject;
-				UnitImage ui = m_UnitImage[i];
+				UnitImage unitImage = m_UnitImage[i];
 				// Registered once; the closure keeps this slot's toggle and image.
 				if(eventList.Count == 0)
 				{
 					eventList.Add(new EventDelegate(() => {
 						if(uiToggle.value)
 						{
-							PlayAnimation(ui,m_AniReady);
+							PlayAnimation(unitImage,m_AniReady);
 							Singleton<AudioManager>.Instance.Play("Music0_96",AudioManager.CategoryType.UI,PlayAudioOptions.None);
                         }
 					}));
@@ -128,7 +128,7 @@ public class UIExploreSetOff : UIExplore
 					active = true;
 					Mercenary mercenary = m_TempMercenary[i];
 					mercenaryName = FightingData.LogData(mercenary,false,true,false);
-					ui.SetData(mercenary);
+					unitImage.SetData(mercenary);
 					go.SetActive(true);
 				}
 				else
@@ -198,8 +198,8 @@ public class UIExploreSetOff : UIExplore
 				if(!string.IsNullOrEmpty(value))
 				{
 					// Floor numbers are 1-based positions in the list.
-					int f = PopupList2.items.IndexOf(value) + 1;
-					Title2 = LocalizationUtils.Format("NumberOfFloor",f);
+					int floorNumber = PopupList2.items.IndexOf(value) + 1;
+					Title2 = LocalizationUtils.Format("NumberOfFloor",floorNumber);
 					ChangeColor(ButtonType.Fighting,true);
 				}
 			}));
@@ -279,13 +279,13 @@ public class UIExploreSetOff : UIExplore
 
 		Fighting fighting = DataManager.GetFighting();
 		string floor = PopupList2.value;
-		int f = -1;
+		int floorNumber = -1;
 		if(!string.IsNullOrEmpty(floor))
 		{
-			f = PopupList2.items.IndexOf(floor) + 1;
+			floorNumber = PopupList2.items.IndexOf(floor) + 1;
 		}
 		// The floor list is rebuilt on each stage change, so an unselected floor stops here.
-		if(f == -1)
+		if(floorNumber == -1)
 		{
 			Debug.LogWarning(string.Format("[{0}] floor value error",PopupList2.value));
 			return;
@@ -322,7 +322,7 @@ public class UIExploreSetOff : UIExplore
 
 		string stageName = PopupList1.value;
 		// The -5 step appears to be used here as a read-only query of the stored difficulty.
-		StartCoroutine(fighting.FightingStart(mercenarysList,stageName,f,save.StageDifficulty(stageName,-5),action));
+		StartCoroutine(fighting.FightingStart(mercenarysList,stageName,floorNumber,save.StageDifficulty(stageName,-5),action));
 	}
 
 	void PopupListReset (List<StageData> stageData,string stageName)

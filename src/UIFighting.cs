@@ -234,7 +234,7 @@ public class UIFighting : MonoBehaviour
 		m_Title.text = stageName;
 
 		Transform tf = m_UIGrid.transform;
-		int c = m_UIFightingLog.Count;
+		int shownCount = m_UIFightingLog.Count;
 		bool isBattle = false;
 		bool isEvent = false;
 
@@ -244,7 +244,7 @@ public class UIFighting : MonoBehaviour
 		// Rebuilds the counters from entries already displayed when reopened in live mode.
 		if(m_BattleIndex == 0 && m_EventIndex == 0)
 		{
-			for (int i = 0; i < c; i++)
+			for (int i = 0; i < shownCount; i++)
 			{
 				EncounterType type = logRecords.EncounterType[i];
 				if(type == EncounterType.Battle)
@@ -258,7 +258,7 @@ public class UIFighting : MonoBehaviour
 			}
 		}
 		// New entries start after those already shown.
-		for (int i = c; i < logCount; i++) 
+		for (int i = shownCount; i < logCount; i++) 
 		{
 			System.DateTime time = logRecords.Time[i].Time;
 			// In live mode, entries stamped in the future wait for a later tick.
@@ -268,7 +268,7 @@ public class UIFighting : MonoBehaviour
 			}
 			EncounterType type = logRecords.EncounterType[i];
 			// On the first fill only counters change, so no animation plays for the backlog.
-			if(c != 0)
+			if(shownCount != 0)
 			{
 				if(type == EncounterType.Battle)
 				{
@@ -296,9 +296,9 @@ public class UIFighting : MonoBehaviour
 			m_UIFightingLog.Add(uiFightingLog);
 		}
 
-		c = m_UIFightingLog.Count;
+		shownCount = m_UIFightingLog.Count;
 
-		bool finish = c == logCount;
+		bool finish = shownCount == logCount;
 
 		int lastBattleIndex = m_BattleIndex - 1;
 
@@ -341,46 +341,46 @@ public class UIFighting : MonoBehaviour
 	/// </summary>
 	void MoveToVertical (UpAndDown type,int index = -1)
 	{
-		int i;
+		int entry;
 		if(index == -1)
 		{
-			i = m_UIFightingLog.Count;
+			entry = m_UIFightingLog.Count;
 		}
 		else
 		{
-			i = index;
+			entry = index;
 		}
-		if(i == 0)
+		if(entry == 0)
 		{
 			return;
 		}
 
-		Vector3[] v4 = m_UIScrollView.panel.worldCorners;
-		Vector3 c;
+		Vector3[] corners = m_UIScrollView.panel.worldCorners;
+		Vector3 edge;
 		if(type == UpAndDown.Up)
 		{
-			c = (v4[1] + v4[2]) * 0.5f;
+			edge = (corners[1] + corners[2]) * 0.5f;
 		}
 		else
 		{
-			c = (v4[0] + v4[3]) * 0.5f;
+			edge = (corners[0] + corners[3]) * 0.5f;
 		}
 
 		Transform panelTF = m_UIScrollView.panel.transform;
-		Vector3 p = panelTF.InverseTransformPoint(m_UIFightingLog[i-1].transform.position);
+		Vector3 entryPosition = panelTF.InverseTransformPoint(m_UIFightingLog[entry-1].transform.position);
 
 
 		// Fixed 100-unit offset below the entry's pivot.
-		p.y = p.y - 100;
+		entryPosition.y = entryPosition.y - 100;
 
 
-		Vector3 u = panelTF.InverseTransformPoint(c);
-		Vector3 v = p - u;
-		if (!m_UIScrollView.canMoveHorizontally) v.x = 0f;
-		if (!m_UIScrollView.canMoveVertically) v.y = 0f;
-		v.z = 0f;
+		Vector3 edgePosition = panelTF.InverseTransformPoint(edge);
+		Vector3 offset = entryPosition - edgePosition;
+		if (!m_UIScrollView.canMoveHorizontally) offset.x = 0f;
+		if (!m_UIScrollView.canMoveVertically) offset.y = 0f;
+		offset.z = 0f;
 
-		SpringPanel.Begin(m_UIScrollView.panel.cachedGameObject, panelTF.localPosition - v, 13);
+		SpringPanel.Begin(m_UIScrollView.panel.cachedGameObject, panelTF.localPosition - offset, 13);
 	}
 
 	/// <summary>

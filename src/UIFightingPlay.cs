@@ -197,8 +197,8 @@ public class UIFightingPlay : MonoBehaviour
         //雇兵立绘路径
         Texture[] textures = fightingProcess.GetMercenaryTexture();
         //武器立绘路径
-        bool[] applyRotate = null;
-        Texture[] weapons = fightingProcess.GetWeaponTexture(out applyRotate);
+        bool[] specialWeapon = null;
+        Texture[] weapons = fightingProcess.GetWeaponTexture(out specialWeapon);
         PaperDoll.TransformRecord[] positions = fightingProcess.GetWeaponTransform();
 
         int length = textures.Length;
@@ -207,9 +207,9 @@ public class UIFightingPlay : MonoBehaviour
         for (int i = 0; i < length; ++i)
         {
             UnitImage unitImage = GetPool<UnitImage>.Get(8);
-            // texture, weapon, position and rotate arrays are indexed together and must all have
+            // texture, weapon, position and special arrays are indexed together and must all have
             // at least textures.Length entries.
-            unitImage.SetData(textures[i], weapons[i], positions[i], applyRotate[i]);
+            unitImage.SetData(textures[i], weapons[i], positions[i], specialWeapon[i]);
             // Earlier grid slots get lower depth: with 3 mercenaries and high depth 100, depths
             // are 97, 98, 99.
             unitImage.SetDepth(m_HighDepth - (length - i));
@@ -499,11 +499,11 @@ public class UIFightingPlay : MonoBehaviour
             PlaySfx(eventData.GetFile(EventData.FileType.EventSfx),
                     eventObject.transform.position);
 
-            string[] hp = fightingProcess.MercenaryStatus;
+            string[] mercenaryStatus = fightingProcess.MercenaryStatus;
             int hpIndex = fightingProcess.GetGlobalEventIndex(index);
 
-            string hpStr = string.Empty;
-            string hpStr2 = hpStr;
+            string previousStatus = string.Empty;
+            string currentStatus = previousStatus;
             int length = m_MercenaryUnitImage.Length;
             for (int i = 0; i < length; ++i)
             {
@@ -514,14 +514,14 @@ public class UIFightingPlay : MonoBehaviour
                 // current status strings; index 0 has no previous entry.
                 if (fightingProcess.EncounterType[hpIndex] == EncounterType.Event_Trap && hpIndex > 0)
                 {
-                    if (hpStr == string.Empty && hpStr2 == string.Empty)
+                    if (previousStatus == string.Empty && currentStatus == string.Empty)
                     {
-                        hpStr = hp[hpIndex - 1];
-                        hpStr2 = hp[hpIndex];
+                        previousStatus = mercenaryStatus[hpIndex - 1];
+                        currentStatus = mercenaryStatus[hpIndex];
                     }
-                    int hpIntBack = ParseHp(hpStr);
-                    int hpIntBack2 = ParseHp(hpStr2);
-                    if (hpIntBack == hpIntBack2)
+                    int previousHp = ParseHp(previousStatus);
+                    int currentHp = ParseHp(currentStatus);
+                    if (previousHp == currentHp)
                     {
                         noAnimation = true;
                     }
@@ -530,9 +530,9 @@ public class UIFightingPlay : MonoBehaviour
                         // Status strings hold one line per mercenary; each pass strips the leading
                         // line (through the newline plus one more char) from both strings so the
                         // next line is read.
-                        int removeIndex = hpStr.IndexOf("\n") + 2;
-                        hpStr = hpStr.Remove(0, removeIndex);
-                        hpStr2 = hpStr2.Remove(0, removeIndex);
+                        int removeIndex = previousStatus.IndexOf("\n") + 2;
+                        previousStatus = previousStatus.Remove(0, removeIndex);
+                        currentStatus = currentStatus.Remove(0, removeIndex);
                     }
                 }
 
