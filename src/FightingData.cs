@@ -219,11 +219,10 @@ public class FightingData
     }
 
     public void ActionCost(Action<UnitBase> enemyAction, Action<UnitBase> mercenaryAction,
-        out bool enemyDeath, out bool mercenaryDeath)
+        out bool enemyAlive, out bool mercenaryAlive)
     {
-        // Despite their names, these flags come back false when every unit of that side is dead,
-        // and true otherwise.
-        enemyDeath = mercenaryDeath = true;
+        // These flags come back false when every unit of that side is dead, and true otherwise.
+        enemyAlive = mercenaryAlive = true;
         int enemyTotal = 0, mercenaryTotal = 0;
         int enemyCount = 0, mercenaryCount = 0;
         int order_count = m_ActionOrder.Count;
@@ -254,7 +253,7 @@ public class FightingData
                     // this round.
                     if (enemyTotal == enemyCount)
                     {
-                        enemyDeath = false;
+                        enemyAlive = false;
                         break;
                     }
                 }
@@ -270,7 +269,7 @@ public class FightingData
                     ++mercenaryCount;
                     if (mercenaryTotal == mercenaryCount)
                     {
-                        mercenaryDeath = false;
+                        mercenaryAlive = false;
                         break;
                     }
                 }
@@ -282,8 +281,8 @@ public class FightingData
         }
         // A unit killed after its own turn is not counted above, so each side is looked at again
         // when the round ends: a side with no living unit left comes back false.
-        enemyDeath = m_ActionOrder.Exists(x => x.m_Unit is Enemy && !x.m_Unit.IsDeath);
-        mercenaryDeath = m_ActionOrder.Exists(x => x.m_Unit is Mercenary && !x.m_Unit.IsDeath);
+        enemyAlive = m_ActionOrder.Exists(x => x.m_Unit is Enemy && !x.m_Unit.IsDeath);
+        mercenaryAlive = m_ActionOrder.Exists(x => x.m_Unit is Mercenary && !x.m_Unit.IsDeath);
     }
     #region 紀錄文
 
@@ -431,7 +430,7 @@ public class FightingData
         }
         #endregion
         #region 產生遭遇組合
-        var enemys = DataManager.GetUnitData(UnitType.Enemy);
+        var enemyData = DataManager.GetUnitData(UnitType.Enemy);
         m_Enemys = new List<Enemy[]>(battleTotal);
         m_EnemyGroupName = new List<string>(battleTotal);
         List<EnemyGroup> enemyGroups = m_StageData.GetEnemyGroup;
@@ -494,11 +493,11 @@ public class FightingData
                         levelData.Add(UnitDataObject.FindEnemyLevelData(nowLevel));
                     }
                 }
-                Enemy[] g = new Enemy[unitBase.Count];
+                Enemy[] groupEnemys = new Enemy[unitBase.Count];
                 for (int j = 0, baseCount = unitBase.Count; j < baseCount; ++j)
                 {
                     Enemy newEnemy = new Enemy();
-                    SkillSave skillSave = enemys.GetSkillData(unitBase[j]).Value;
+                    SkillSave skillSave = enemyData.GetSkillData(unitBase[j]).Value;
                     UseSkill useSkill = UseSkill.Default;
                     if (!skillSave.IsNull())
                     {
@@ -506,9 +505,9 @@ public class FightingData
                     }
                     // levelData is indexed per enemy in the group, so it needs at least as many
                     // entries as GetEnemys.
-                    newEnemy.SetData(unitBase[j], levelData[j], enemys.GetDropData(unitBase[j]), useSkill);
+                    newEnemy.SetData(unitBase[j], levelData[j], enemyData.GetDropData(unitBase[j]), useSkill);
                     newEnemy.SetNumber(j + 1);
-                    SwitchImage swi = enemys.GetSwitchImage(unitBase[j]);
+                    SwitchImage swi = enemyData.GetSwitchImage(unitBase[j]);
                     if (swi.HaveSwitchImage)
                     {
                         SwitchImage.SwitchImageContent node = swi.GetSwitchImage(newEnemy.Level);
@@ -519,16 +518,16 @@ public class FightingData
                             {
                                 newEnemy.SetName(nameKey);
                             }
-                            string iamgeName = node.ImageName;
-                            if (!string.IsNullOrEmpty(iamgeName))
+                            string imageName = node.ImageName;
+                            if (!string.IsNullOrEmpty(imageName))
                             {
-                                newEnemy.ImageName = iamgeName;
+                                newEnemy.ImageName = imageName;
                             }
                         }
                     }
-                    g[j] = newEnemy;
+                    groupEnemys[j] = newEnemy;
                 }
-                m_Enemys.Add(g);
+                m_Enemys.Add(groupEnemys);
                 m_EnemyGroupName.Add(enemyGroup.GroupName);
                 // Stops the floor at the boss. This only triggers on the last slot, since the boss
                 // is assigned only there.

@@ -44,7 +44,7 @@ public class UIExploreSetOff : UIExplore
 		}
 	}
 
-	UIButton SifficultyUp
+	UIButton DifficultyUp
 	{
 		get
 		{
@@ -52,7 +52,7 @@ public class UIExploreSetOff : UIExplore
 		}
 	}
 
-	UIButton SifficultyDown
+	UIButton DifficultyDown
 	{
 		get
 		{
@@ -107,16 +107,16 @@ public class UIExploreSetOff : UIExplore
 				bool active = false;
 				string mercenaryName = string.Empty;
 				UIToggle uiToggle = m_UIToggle[i];
-				List<EventDelegate> evetList = uiToggle.onChange;
+				List<EventDelegate> eventList = uiToggle.onChange;
 				GameObject go = uiToggle.gameObject;
-				UnitImage ui = m_UnitImage[i];
+				UnitImage unitImage = m_UnitImage[i];
 				// Registered once; the closure keeps this slot's toggle and image.
-				if(evetList.Count == 0)
+				if(eventList.Count == 0)
 				{
-					evetList.Add(new EventDelegate(() => {
+					eventList.Add(new EventDelegate(() => {
 						if(uiToggle.value)
 						{
-							PlayAnimation(ui,m_AniReady);
+							PlayAnimation(unitImage,m_AniReady);
 							Singleton<AudioManager>.Instance.Play("Music0_96",AudioManager.CategoryType.UI,PlayAudioOptions.None);
                         }
 					}));
@@ -128,7 +128,7 @@ public class UIExploreSetOff : UIExplore
 					active = true;
 					Mercenary mercenary = m_TempMercenary[i];
 					mercenaryName = FightingData.LogData(mercenary,false,true,false);
-					ui.SetData(mercenary);
+					unitImage.SetData(mercenary);
 					go.SetActive(true);
 				}
 				else
@@ -148,7 +148,7 @@ public class UIExploreSetOff : UIExplore
 			}));
 		}
 
-		bool sifficultyUp = save.GetUnlock(SaveData.UnlockType.SifficultyUp);
+		bool difficultyUp = save.GetUnlock(SaveData.UnlockType.SifficultyUp);
 		// PopupList1 having no handlers marks the first init, so the button handlers are added
 		// once; the stage list is built on every init, so stages cleared since then are listed.
 		bool firstInit = PopupList1.onChange.Count == 0;
@@ -187,7 +187,7 @@ public class UIExploreSetOff : UIExplore
 				if(!string.IsNullOrEmpty(name))
 				{
 					Title1 = Localization.Get(name);
-					UpdateSifficultyUpLevel(save,name);
+					UpdateDifficultyUpLevel(save,name);
 					PopupListReset(stage,name);
 					m_SifficultyUpObj.SetActive(save.GetUnlock(SaveData.UnlockType.SifficultyUp));
 					ChangeColor(ButtonType.Floor,true);
@@ -198,21 +198,21 @@ public class UIExploreSetOff : UIExplore
 				if(!string.IsNullOrEmpty(value))
 				{
 					// Floor numbers are 1-based positions in the list.
-					int f = PopupList2.items.IndexOf(value) + 1;
-					Title2 = LocalizationUtils.Format("NumberOfFloor",f);
+					int floorNumber = PopupList2.items.IndexOf(value) + 1;
+					Title2 = LocalizationUtils.Format("NumberOfFloor",floorNumber);
 					ChangeColor(ButtonType.Fighting,true);
 				}
 			}));
-			SifficultyUp.onClick.Add(new EventDelegate(() => {
-				SifficultyUpDown(save,true);
+			DifficultyUp.onClick.Add(new EventDelegate(() => {
+				DifficultyUpDown(save,true);
 			}));
-			SifficultyDown.onClick.Add(new EventDelegate(() => {
-				SifficultyUpDown(save,false);
+			DifficultyDown.onClick.Add(new EventDelegate(() => {
+				DifficultyUpDown(save,false);
 			}));
 		}
 
 		// Difficulty controls show only when unlocked and a stage is chosen.
-		m_SifficultyUpObj.SetActive(sifficultyUp && HaveSelectStage());
+		m_SifficultyUpObj.SetActive(difficultyUp && HaveSelectStage());
 	}
 
 	void PlayAnimation (UnitImage unitImage, string clipName, Action onFinish = null)
@@ -279,13 +279,13 @@ public class UIExploreSetOff : UIExplore
 
 		Fighting fighting = DataManager.GetFighting();
 		string floor = PopupList2.value;
-		int f = -1;
+		int floorNumber = -1;
 		if(!string.IsNullOrEmpty(floor))
 		{
-			f = PopupList2.items.IndexOf(floor) + 1;
+			floorNumber = PopupList2.items.IndexOf(floor) + 1;
 		}
 		// The floor list is rebuilt on each stage change, so an unselected floor stops here.
-		if(f == -1)
+		if(floorNumber == -1)
 		{
 			Debug.LogWarning(string.Format("[{0}] floor value error",PopupList2.value));
 			return;
@@ -322,7 +322,7 @@ public class UIExploreSetOff : UIExplore
 
 		string stageName = PopupList1.value;
 		// The -5 step appears to be used here as a read-only query of the stored difficulty.
-		StartCoroutine(fighting.FightingStart(mercenarysList,stageName,f,save.StageDifficulty(stageName,-5),action));
+		StartCoroutine(fighting.FightingStart(mercenarysList,stageName,floorNumber,save.StageDifficulty(stageName,-5),action));
 	}
 
 	void PopupListReset (List<StageData> stageData,string stageName)
@@ -357,17 +357,17 @@ public class UIExploreSetOff : UIExplore
 		return !string.IsNullOrEmpty(PopupList1.value);
 	}
 
-	void SifficultyUpDown (SaveData save, bool up)
+	void DifficultyUpDown (SaveData save, bool up)
 	{
 		string stageName = PopupList1.value;
 		if(!string.IsNullOrEmpty(stageName))
 		{
 			save.StageDifficulty(stageName,up ? 1 : -1);
-			UpdateSifficultyUpLevel(save,stageName);
+			UpdateDifficultyUpLevel(save,stageName);
 		}
 	}
 
-	void UpdateSifficultyUpLevel (SaveData save,string stageName)
+	void UpdateDifficultyUpLevel (SaveData save,string stageName)
 	{
 		m_SifficultyUpLevel.text = string.Format("Lv{0}",save.StageDifficulty(stageName,-5));
 	}
