@@ -359,7 +359,7 @@ public class Mercenary : UnitBase {
     ///  0     1   2   3   4
     /// </summary>
     /// <param name="value"></param>
-    public void UseVlaue(int[] value) {
+    public void UseValue(int[] value) {
         // Index 0 is skipped on purpose; only stats 1 to 4 are applied.
         if (value.Length != 5) {
             return;

@@ -458,7 +458,7 @@ public class UIEmployment : MonoBehaviour
 
 		var mercenary = m_Save.AddMercenary( m_NewMercenary, EmploymentDays );
 
-		mercenary.UseVlaue( m_ShowPlusValue );
+		mercenary.UseValue( m_ShowPlusValue );
 
 		DataManager.Save();
 
