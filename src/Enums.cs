@@ -67,7 +67,7 @@ public enum ItemType
 	Sell = 0,
 	Fusion = 1,
 	Strengthen = 2,
-	SifficultyUp = 3,
+	DifficultyUp = 3,
 	All = 4
 }
 

@@ -71,13 +71,13 @@ public class SaveData : ScriptableObject
     /// <summary> 5等开锁合成 </summary>
     public const int m_UnlockFusion = 5;
     /// <summary> 6等开锁精进难度 </summary>
-    public const int m_UnlockSifficultyUp = 6;
+    public const int m_UnlockDifficultyUp = 6;
     /// <summary> 7等开锁精进强化上限 </summary>
     public const int m_UnlockStrengthenUp = 7;
     /// <summary> 8等开锁折扣 </summary>
     public const int m_UnlockDiscount = 8;
     /// <summary> 解禁类型 </summary>
-    public enum UnlockType : int { Strengthen, Fusion, SifficultyUp, StrengthenUp, Discount }
+    public enum UnlockType : int { Strengthen, Fusion, DifficultyUp, StrengthenUp, Discount }
 
     /// <summary> 玩家等级 </summary>
     public int PlayerLevel
@@ -649,8 +649,8 @@ public class SaveData : ScriptableObject
                     result = true;
                 }
                 break;
-            case UnlockType.SifficultyUp:
-                if (playerLevel >= m_UnlockSifficultyUp)
+            case UnlockType.DifficultyUp:
+                if (playerLevel >= m_UnlockDifficultyUp)
                 {
                     result = true;
                 }
@@ -699,7 +699,7 @@ public class SaveData : ScriptableObject
         {
             format = LocalizationUtils.Format("Unlock", Localization.Get("Fusion", true));
         }
-        else if (playerLevel == m_UnlockSifficultyUp)
+        else if (playerLevel == m_UnlockDifficultyUp)
         {
             format = LocalizationUtils.Format("Unlock", Localization.Get("SifficultyUp", true));
         }

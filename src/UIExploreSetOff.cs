@@ -148,7 +148,7 @@ public class UIExploreSetOff : UIExplore
 			}));
 		}
 
-		bool sifficultyUp = save.GetUnlock(SaveData.UnlockType.SifficultyUp);
+		bool sifficultyUp = save.GetUnlock(SaveData.UnlockType.DifficultyUp);
 		// PopupList1 having no handlers marks the first init, so the button handlers are added
 		// once; the stage list is built on every init, so stages cleared since then are listed.
 		bool firstInit = PopupList1.onChange.Count == 0;
@@ -189,7 +189,7 @@ public class UIExploreSetOff : UIExplore
 					Title1 = Localization.Get(name);
 					UpdateSifficultyUpLevel(save,name);
 					PopupListReset(stage,name);
-					m_SifficultyUpObj.SetActive(save.GetUnlock(SaveData.UnlockType.SifficultyUp));
+					m_SifficultyUpObj.SetActive(save.GetUnlock(SaveData.UnlockType.DifficultyUp));
 					ChangeColor(ButtonType.Floor,true);
 				}
 			}));
