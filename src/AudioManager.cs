@@ -522,7 +522,7 @@ public class PlayMusic : MonoBehaviour
         OnStart,
         OnEnable,
         OnDisable,
-        OnDestory,
+        OnDestroy,
         /// <summary>
         /// Custom plays only when Play is called from outside.
         /// </summary>
@@ -530,7 +530,7 @@ public class PlayMusic : MonoBehaviour
     }
     /// <summary>
     /// Set by OnApplicationQuit, which Unity calls before objects are destroyed on quit, so the
-    /// OnDestory trigger does not start music while the game closes.
+    /// OnDestroy trigger does not start music while the game closes.
     /// </summary>
     private bool applicationQuit;
     public string audioName;
@@ -580,7 +580,7 @@ public class PlayMusic : MonoBehaviour
     {
         if (!applicationQuit)
         {
-            if (trigger == Trigger.OnDestory)
+            if (trigger == Trigger.OnDestroy)
             {
                 Play();
             }
