@@ -203,14 +203,14 @@ public class DataManager : Singleton<DataManager>
         {
             m_IdObject = new Dictionary<string, ID>(128);
 
-            // Walks UnitType values 0 and 1 and EquipmentType values 0 to 2 by number, so new enum
-            // members are not indexed unless these bounds change.
+            // Walks UnitType values 0 and 1 by number, so a new UnitType member is not indexed
+            // unless this bound changes; EquipmentType values run up to Count.
             for (int i = 0; i < 2; i++)
             {
                 AddIdObject(GetUnitData((UnitType)i).UnitData);
             }
 
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < (int)EquipmentType.Count; i++)
             {
                 var type = (EquipmentType)i;
                 AddIdObject(GetEquipmentData().GetEquipmentData(type));

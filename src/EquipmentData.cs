@@ -35,8 +35,8 @@ public class EquipmentData : Restrictions, Item
     /// Fixed at three slots, one per SkillClass (A, B, C); SkillData and SkillSave must stay the
     /// same length and index-aligned.
     /// </summary>
-    private SkillData[] m_SkillData = new SkillData[3];
-    private SkillSave[] m_SkillSave = new SkillSave[3];
+    private SkillData[] m_SkillData = new SkillData[(int)SkillClass.Count];
+    private SkillSave[] m_SkillSave = new SkillSave[(int)SkillClass.Count];
 
     private string m_SpecialSkillID = string.Empty;
 
@@ -588,7 +588,7 @@ public class EquipmentData : Restrictions, Item
 
         // Copies ValueType 0 and 1 only; which types those are depends on the ValueType enum
         // order.
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < (int)ValueType.Count; i++)
         {
             ValueType valType = (ValueType)i;
             ValueData valueData = data.GetValue(valType);

@@ -135,7 +135,7 @@ public class EquipmentDataObject : ScriptableObject
     private List<EquipmentSkill> m_AccessorySkill = new List<EquipmentSkill>();
 
     [SerializeField]
-    private Color[] m_EquipmentRare = new Color[5];
+    private Color[] m_EquipmentRare = new Color[(int)EquipmentRare.Count];
 
     public static Color GetColor(EquipmentRare type)
     {

@@ -28,7 +28,7 @@ public class Mercenary : UnitBase {
     /// Three slots indexed by (int)EquipmentType; GetEquipment and SwitchEquipment rely on that
     /// order.
     /// </summary>
-    [SerializeField] private EquipmentSave[] m_EquipmentSave = new EquipmentSave[3];
+    [SerializeField] private EquipmentSave[] m_EquipmentSave = new EquipmentSave[(int)EquipmentType.Count];
     [SerializeField] private TimeData m_ContractTime = new TimeData();
 
     private const int m_InitExp = 200;
@@ -44,7 +44,7 @@ public class Mercenary : UnitBase {
     /// </summary>
     public Mercenary(UnitBase baseData, int day) {
         m_MercenaryValueData = new int[(int)MercenaryValueType.Count];
-        m_EquipmentSave = new EquipmentSave[3];
+        m_EquipmentSave = new EquipmentSave[(int)EquipmentType.Count];
         m_ContractTime = new TimeData();
         SetData(baseData);
         DateTime? time = null;
@@ -207,7 +207,7 @@ public class Mercenary : UnitBase {
         get {
             if (m_Equipment == null) {
                 //加載存檔
-                m_Equipment = new EquipmentData[3];
+                m_Equipment = new EquipmentData[(int)EquipmentType.Count];
                 for (int i = 0, n = m_Equipment.Length; i < n; i++) {
                     var equi = m_EquipmentSave[i].GetEquipment();
                     if (equi != null) {
@@ -290,7 +290,7 @@ public class Mercenary : UnitBase {
     /// change.
     /// </summary>
     public void SetEquipment(EquipmentData[] datas) {
-        int Length = 3;
+        int Length = (int)EquipmentType.Count;
         if (datas == null || datas.Length != Length) {
             return;
         }
@@ -410,7 +410,7 @@ public class Mercenary : UnitBase {
         var value = equipmentData.GetValue(ValueType.Require);
         // Checks the first eight DefaultValueType entries; every one must meet the equipment's
         // requirement.
-        for (int i = 0; i < 8; i++) {
+        for (int i = 0; i < (int)DefaultValueType.Count; i++) {
             var type = (DefaultValueType)i;
             int UB_Value = unitBase.GetValueData(type);
             int eq_value = value.GetValueData(type);

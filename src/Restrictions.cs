@@ -14,7 +14,7 @@ using utls;
 public class Restrictions : GenerateID
 {
     [SerializeField]
-    protected ValueData[] m_ValueData = new ValueData[2];
+    protected ValueData[] m_ValueData = new ValueData[(int)ValueType.Count];
 
     [SerializeField]
     protected int m_Level = 1;

@@ -350,7 +350,7 @@ public class SaveData : ScriptableObject
                 else if (excludeItem != null && viceSelectType == Bag.ViceSelectType.SameSkill)
                 {
                     EquipmentData excludeData = (EquipmentData)excludeItem;
-                    for (int j = 0; j < 3; j++)
+                    for (int j = 0; j < (int)SkillClass.Count; j++)
                     {
                         SkillClass skillClass = (SkillClass)j;
                         SkillData skillData = excludeData.GetSkillData(skillClass);
@@ -567,7 +567,7 @@ public class SaveData : ScriptableObject
             // Slot 0 gets a copy of the chosen weapon template and slot 1 a copy of the first armor
             // template; slot 2 is left null. The weapon template list must therefore hold at least
             // three entries.
-            EquipmentData[] array = new EquipmentData[3];
+            EquipmentData[] array = new EquipmentData[(int)EquipmentType.Count];
             EquipmentDataObject equipmentData = DataManager.GetEquipmentData();
             array[0] = new EquipmentData(equipmentData.GetEquipmentData(EquipmentType.Weapon)[num]);
             array[1] = new EquipmentData(equipmentData.GetEquipmentData(EquipmentType.Armor)[0]);

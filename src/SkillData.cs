@@ -72,7 +72,7 @@ public class SkillData : Restrictions{
 		int addVal = LevelValue * (Level - 1);
 		SkillData srcData = FindSkill(this.ID);
 		// The loop covers the first two ValueType entries.
-		for (int vCount = 0, vLength = 2; vCount < vLength; vCount++) {
+		for (int vCount = 0, vLength = (int)ValueType.Count; vCount < vLength; vCount++) {
 			ValueType valueType = (ValueType)vCount;
 			ValueData valueData = GetValue(valueType);
 			valueData.ResetValue();

@@ -254,7 +254,7 @@ public class UnitBase : ValueData, ValueBase
 	{
 		// Each Luk point adds 0.3 percent on top of the base chance. For example, Luk 10 with a 5%
 		// critical chance gives 0.03 + 0.05 = 0.08.
-		float chance = (Luk* 0.3f* 0.01f) + (((int)type == 0) ? CriticalStrikeChance : AvoidChance) * 0.01f;
+		float chance = (Luk* 0.3f* 0.01f) + ((type == TriggerChanceType.Attack) ? CriticalStrikeChance : AvoidChance) * 0.01f;
 		return chance >= UnityEngine.Random.value;
 	}
 
