@@ -333,7 +333,7 @@ public class ModelManager : MonoBehaviour
             pooled = new HashSet<int>();
             for (int i = 0; i < poolSize; i++)
             {
-                var go = Instantiate(source) as GameObject;
+                var go = Instantiate(source);
                 go.transform.parent = modelParent;
                 list.Add(go);
                 pooled.Add(i);
@@ -365,7 +365,7 @@ public class ModelManager : MonoBehaviour
             var newSize = Mathf.Max(list.Count << 1, 32);
             for (int i = list.Count; i < newSize; i++)
             {
-                var go = Instantiate(source) as GameObject;
+                var go = Instantiate(source);
                 go.transform.parent = modelParent;
                 list.Add(go);
                 pooled.Add(i);

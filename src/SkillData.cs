@@ -79,12 +79,12 @@ public class SkillData : Restrictions{
 
 			ValueData copyValueData = srcData.GetValue(valueType);
 			ValueData.ValueForLoop(type => {
-				int value = copyValueData.GetValueData((DefaultValueType)type);
+				int value = copyValueData.GetValueData(type);
 				if (value != 0 && valueType == ValueType.Upgrade)
 				{
 				    value += addVal;
 				}
-				valueData.SetValueData((DefaultValueType)type, value);
+				valueData.SetValueData(type, value);
 			});
 		}
 		if (UseValue) {
