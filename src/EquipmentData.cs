@@ -302,8 +302,7 @@ public class EquipmentData : Restrictions, Item
     /// <param name="type"> SkillClass타입 </param>
     public SkillData GetSkillData(SkillClass type)
     {
-        var skillData = SkillData[(int)type];
-        return skillData;
+        return SkillData[(int)type];
     }
 
     /// <summary> C스킬을 가지고 있는 여부 </summary>
@@ -375,8 +374,7 @@ public class EquipmentData : Restrictions, Item
         EquipmentData data = equipmentData;
         if (data == null)
         {
-            ID id = DataManager.FindIDObject(ID);
-            data = (EquipmentData)id;
+            data = (EquipmentData)DataManager.FindIDObject(ID);
         }
 
         ValueData oriValueData = data.GetValue(ValueType.Upgrade);
@@ -434,8 +432,7 @@ public class EquipmentData : Restrictions, Item
             // is a random C skill rolled, and it is saved to the source item when one is given.
             if (!string.IsNullOrEmpty(id))
             {
-                var idObject = DataManager.FindIDObject(id);
-                var original = (SkillData)idObject;
+                var original = (SkillData)DataManager.FindIDObject(id);
                 generate = new SkillData(original, strengthen);
             }
             else
@@ -736,8 +733,7 @@ public struct EquipmentSave
     /// </summary>
     public EquipmentSave SetData(EquipmentData data)
     {
-        string str = string.Empty;
-        m_ID = data != null ? data.ID : str;
+        m_ID = data != null ? data.ID : string.Empty;
 
         m_StrengthenNumber = data != null ? data.StrengthenNumber : 0;
         m_Strengthen = data != null ? data.Strengthen : 0;
@@ -746,7 +742,7 @@ public struct EquipmentSave
         // Holds the item's own array, not a copy.
         m_SkillSave = data != null ? data.SkillSaveData : null;
         m_Special = data != null ? data.Special : false;
-        m_SpecialSkillID = data != null ? data.SpecialSkillID : str;
+        m_SpecialSkillID = data != null ? data.SpecialSkillID : string.Empty;
 
         return this;
     }

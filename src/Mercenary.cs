@@ -51,8 +51,7 @@ public class Mercenary : UnitBase {
         if (day == 0) {
             time = TimeData.TimeZero;
         } else {
-            var now = DateTime.Now;
-            time = now.AddDays(day);
+            time = DateTime.Now.AddDays(day);
         }
 
         m_ContractTime.SetTime(time.Value);

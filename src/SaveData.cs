@@ -614,8 +614,7 @@ public class SaveData : ScriptableObject
         // raises the level, so later gains are capped by the new level's MaxExp.
         if (Exp >= MaxExp)
         {
-            int num = Exp - MaxExp;
-            Exp = num;
+            Exp = Exp - MaxExp;
             this.LevelUpMessage();
             flag = true;
         }

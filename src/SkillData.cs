@@ -293,7 +293,6 @@ public class SkillData : Restrictions{
 	/// </summary>
 	public int GetRandomLevel {
 		get {
-			int levelResult = 0;
 			RandomMachine mRm = FightingData.GetRandomMachine;
 			mRm.Reset();
 			FightingData fd = DataManager.GetFighting().GetFightingData;
@@ -302,8 +301,7 @@ public class SkillData : Restrictions{
 				chance *= 10;
 				mRm.Add(vCount, chance);
 			}
-			levelResult = (int)mRm.Get(1, RandomMachine.Type.Normal)[0];
-			return levelResult;
+			return (int)mRm.Get(1, RandomMachine.Type.Normal)[0];
 		}
 	}
 }

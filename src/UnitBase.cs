@@ -218,8 +218,7 @@ public class UnitBase : ValueData, ValueBase
 
 	public int ConvertHp()
 	{
-		var result = (Str * ConvertStr) + (Int * ConvertInt) + (Dex * ConvertDex) + (Luk * ConvertLuk);
-		return result;
+		return (Str * ConvertStr) + (Int * ConvertInt) + (Dex * ConvertDex) + (Luk * ConvertLuk);
 	}
 
 	public static int ConvertHp(int[] value)
@@ -229,18 +228,16 @@ public class UnitBase : ValueData, ValueBase
 		{
 			return 0;
 		}
-		var result = value[(int)DefaultValueType.Str] * ConvertStr 
+		return value[(int)DefaultValueType.Str] * ConvertStr 
 			+ value[(int)DefaultValueType.Int] * ConvertInt 
 				+ value[(int)DefaultValueType.Dex] * ConvertDex 
 				+ value[(int)DefaultValueType.Luk] * ConvertLuk;
-		return result;
 	}
 
 	public static int ConvertHp(int allValue)
 	{
 		// With every stat at the same value, this is allValue * 14. For example, 10 gives 140.
-		var result = (allValue * ConvertStr) + (allValue * ConvertInt) + (allValue * ConvertDex) + (allValue * ConvertLuk);
-		return result;
+		return (allValue * ConvertStr) + (allValue * ConvertInt) + (allValue * ConvertDex) + (allValue * ConvertLuk);
 	}
 
 
