@@ -220,13 +220,13 @@ public class SaveData : ScriptableObject
         else if (m_StageDifficulty.Length != stageCount)
         {
             int[] array = m_StageDifficulty;
-            int num = array.Length;
+            int copyCount = array.Length;
             m_StageDifficulty = new int[stageCount];
-            if (num > stageCount)
+            if (copyCount > stageCount)
             {
-                num = stageCount;
+                copyCount = stageCount;
             }
-            Array.Copy(array, m_StageDifficulty, num);
+            Array.Copy(array, m_StageDifficulty, copyCount);
         }
         int stageIndex = stageData.StageNumber(stageName);
         int result = m_StageDifficulty[stageIndex];
@@ -504,18 +504,18 @@ public class SaveData : ScriptableObject
         // Draws up to 20 random mercenary templates and returns the first whose ID no owned
         // mercenary has; with an empty roster the first draw wins. If all 20 draws hit owned IDs,
         // the result is null.
-        int num = 20;
-        bool flag = true;
+        int tries = 20;
+        bool searching = true;
         int count = m_Mercenary.Count;
         UnitBase result = null;
-        while (num > 0 && flag)
+        while (tries > 0 && searching)
         {
-            var enumerator = DataManager.GetUnitData(UnitType.Mercenary).UnitData;
-            int index = UnityEngine.Random.Range(0, enumerator.Count);
+            var mercenaryData = DataManager.GetUnitData(UnitType.Mercenary).UnitData;
+            int index = UnityEngine.Random.Range(0, mercenaryData.Count);
             if (count == 0)
             {
-                result = enumerator[index];
-                flag = false;
+                result = mercenaryData[index];
+                searching = false;
             }
             else
             {
@@ -523,18 +523,18 @@ public class SaveData : ScriptableObject
                 // match breaks out early and the outer loop draws again.
                 for (int i = 0; i < count; i++)
                 {
-                    if (m_Mercenary[i].ID == enumerator[index].ID)
+                    if (m_Mercenary[i].ID == mercenaryData[index].ID)
                     {
                         break;
                     }
                     if (i == count - 1)
                     {
-                        result = enumerator[index];
-                        flag = false;
+                        result = mercenaryData[index];
+                        searching = false;
                     }
                 }
             }
-            num--;
+            tries--;
         }
         return result;
     }
@@ -548,28 +548,28 @@ public class SaveData : ScriptableObject
             result = new Mercenary(unit, day);
             // The starting weapon index follows the strictly highest stat: Str gives 0, Int gives
             // 1, Dex gives 2. Any tie for the top, e.g. Str 5, Int 5, Dex 3, keeps 0.
-            int num = 0;
+            int weaponIndex = 0;
             int str = result.Str;
-            int vit = result.Int;
-            int agi = result.Dex;
-            if (str > vit && str > agi)
+            int intel = result.Int;
+            int dex = result.Dex;
+            if (str > intel && str > dex)
             {
-                num = 0;
+                weaponIndex = 0;
             }
-            else if (vit > str && vit > agi)
+            else if (intel > str && intel > dex)
             {
-                num = 1;
+                weaponIndex = 1;
             }
-            else if (agi > str && agi > vit)
+            else if (dex > str && dex > intel)
             {
-                num = 2;
+                weaponIndex = 2;
             }
             // Slot 0 gets a copy of the chosen weapon template and slot 1 a copy of the first armor
             // template; slot 2 is left null. The weapon template list must therefore hold at least
             // three entries.
             EquipmentData[] array = new EquipmentData[(int)EquipmentType.Count];
             EquipmentDataObject equipmentData = DataManager.GetEquipmentData();
-            array[0] = new EquipmentData(equipmentData.GetEquipmentData(EquipmentType.Weapon)[num]);
+            array[0] = new EquipmentData(equipmentData.GetEquipmentData(EquipmentType.Weapon)[weaponIndex]);
             array[1] = new EquipmentData(equipmentData.GetEquipmentData(EquipmentType.Armor)[0]);
             result.SetEquipment(array);
             m_Mercenary.Add(result);
@@ -609,19 +609,19 @@ public class SaveData : ScriptableObject
         {
             return false;
         }
-        bool flag = false;
+        bool levelUp = false;
         // Reaching exactly MaxExp triggers the level-up. Exp is reassigned before LevelUpMessage
         // raises the level, so later gains are capped by the new level's MaxExp.
         if (Exp >= MaxExp)
         {
             Exp = Exp - MaxExp;
             this.LevelUpMessage();
-            flag = true;
+            levelUp = true;
         }
         // The menu window is refreshed after every gain below the cap, whether or not the level
         // changed.
         UIManager.Window<UIMenuWindow>().UpdateData(this);
-        if (flag)
+        if (levelUp)
         {
             return true;
         }
@@ -739,10 +739,10 @@ public class SaveData : ScriptableObject
             // entry at the same index, and the passed object itself is not kept.
             ItemData itemData = (ItemData)data;
             int count = ItemDatas.Count;
-            bool flag = false;
+            bool isNew = false;
             if (count == 0)
             {
-                flag = true;
+                isNew = true;
             }
             else
             {
@@ -757,11 +757,11 @@ public class SaveData : ScriptableObject
                     // Reaching the last entry without a match marks the item as new.
                     if (num == count - 1)
                     {
-                        flag = true;
+                        isNew = true;
                     }
                 }
             }
-            if (flag)
+            if (isNew)
             {
                 // A new item starts at Amount 1 whatever it carried, and is appended to both lists
                 // at the same index.
@@ -816,12 +816,12 @@ public class SaveData : ScriptableObject
     {
         // The new record number is one more than the highest existing Number, or 0 when there are
         // none, e.g. records 3, 4 and 5 give 6.
-        int num = 0;
+        int number = 0;
         for (int i = 0, count = m_LogRecords.Count; i < count; i++)
         {
-            if (num <= m_LogRecords[i].Number)
+            if (number <= m_LogRecords[i].Number)
             {
-                num = m_LogRecords[i].Number + 1;
+                number = m_LogRecords[i].Number + 1;
             }
         }
         var stageData = DataManager.GetStageData();
@@ -834,7 +834,7 @@ public class SaveData : ScriptableObject
         {
             m_StageClearNumber = stageIndex + 1;
         }
-        var logRecords = new LogRecords(num, fightingProcess);
+        var logRecords = new LogRecords(number, fightingProcess);
         m_LogRecords.Add(logRecords);
         // Sorting ascending by Number puts the oldest record at index 0. That record is dropped
         // once the list exceeds 6, keeping the six newest.
@@ -1005,8 +1005,8 @@ public class SaveData : ScriptableObject
     {
         // Reads each lazily built property so the runtime lists, mercenary equipment and pending
         // drop arrays are created now rather than on first use; the values read are discarded.
-        var varM_EquipmentData = this.EquipmentDatas;
-        var varM_ItemData = this.ItemDatas;
+        var equipmentDatas = this.EquipmentDatas;
+        var itemDatas = this.ItemDatas;
         for (int i = 0, length = m_Mercenary.Count; i < length; i++)
         {
             var mercenaryEquipment = m_Mercenary[i].Equipment;
@@ -1016,7 +1016,7 @@ public class SaveData : ScriptableObject
             // Empty slots are skipped by the same test AddSetOffLog uses.
             if (m_SetOffLog[i] != null && !m_SetOffLog[i].IsNull)
             {
-                var m_DropData = m_SetOffLog[i].DropData;
+                var dropData = m_SetOffLog[i].DropData;
             }
         }
     }
