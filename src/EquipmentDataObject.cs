@@ -207,10 +207,10 @@ public class EquipmentDataObject : ScriptableObject
         int index = m_EquipmentData[type].IndexOf(data);
         if (index == -1)
         {
-            EquipmentData d = (EquipmentData)DataManager.FindIDObject(data.ID);
-            if (d != null)
+            EquipmentData catalogData = (EquipmentData)DataManager.FindIDObject(data.ID);
+            if (catalogData != null)
             {
-                index = m_EquipmentData[type].IndexOf(d);
+                index = m_EquipmentData[type].IndexOf(catalogData);
             }
 
             if (index == -1)

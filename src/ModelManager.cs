@@ -345,10 +345,10 @@ public class ModelManager : MonoBehaviour
         {
             for (int i = list.Count - 1; i >= 0; i--)
             {
-                var renderer = list[i];
+                var go = list[i];
                 if (pooled.Contains(i))
                 {
-                    renderer.transform.parent = poolParent;
+                    go.transform.parent = poolParent;
                 }
             }
         }

@@ -28,9 +28,9 @@ public class RandomMachine
     {
         if (_cache != null && _cache.Count > 0)
         {
-            var i = _cache[0];
+            var machine = _cache[0];
             _cache.RemoveAt(0);
-            return i;
+            return machine;
         }
         return new RandomMachine();
     }

@@ -119,10 +119,10 @@ public class SettingData
             title = Localization.Get("ExploringFail", true);
         }
         string text = string.Empty;
-        string[] m_MercenaryID = setOffLog.MercenaryID;
-        for (int i = 0, requestCount = m_MercenaryID.Length; i < requestCount; i++)
+        string[] mercenaryID = setOffLog.MercenaryID;
+        for (int i = 0, requestCount = mercenaryID.Length; i < requestCount; i++)
         {
-            ID id = DataManager.FindIDObject(m_MercenaryID[i]);
+            ID id = DataManager.FindIDObject(mercenaryID[i]);
             if (id != null)
             {
                 text = text + id.GetName + ((i < requestCount - 1) ? " " : string.Empty);

@@ -112,9 +112,9 @@ public class UnitDataObject : ScriptableObject {
         // Falls back to an ID lookup when the instance is not in the list, such as when a runtime
         // copy is used.
         if (index == -1) {
-            var newUnit = DataManager.FindIDObject(unit.ID);
-            if (newUnit != null) {
-                index = m_UnitData.IndexOf((UnitBase)newUnit);
+            var tableUnit = DataManager.FindIDObject(unit.ID);
+            if (tableUnit != null) {
+                index = m_UnitData.IndexOf((UnitBase)tableUnit);
             }
         }
         return index;

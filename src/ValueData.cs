@@ -87,16 +87,16 @@ public class ValueData : GenerateID
 		for (int i = 0, len = (int)DefaultValueType.Count; i < len; ++i)
 		{
 			var type = (DefaultValueType)i;
-			bool h = false;
+			bool skipped = false;
 			for (int j = 0, jLen = skip.Length; j < jLen; ++j)
 			{
 				if( skip[j] == type )
 				{
-					h = true;
+					skipped = true;
 					break;
 				}
 			}
-			if( h == true )
+			if( skipped == true )
 				continue;
 			
 			if( action != null )

@@ -37,10 +37,10 @@ public class test : MonoBehaviour {
     /// </summary>
     [ContextMenu("ShadowOn")]
     private void ShadowOn() {
-        var cs = FindObjectsOfType<MeshRenderer>();
-        for (int i = 0; i < cs.Length; i++) {
-            cs[i].shadowCastingMode = m_ShadowOn ? UnityEngine.Rendering.ShadowCastingMode.On : UnityEngine.Rendering.ShadowCastingMode.Off;
-            Debug.Log(cs);
+        var renderers = FindObjectsOfType<MeshRenderer>();
+        for (int i = 0; i < renderers.Length; i++) {
+            renderers[i].shadowCastingMode = m_ShadowOn ? UnityEngine.Rendering.ShadowCastingMode.On : UnityEngine.Rendering.ShadowCastingMode.Off;
+            Debug.Log(renderers);
         }
     }
 
@@ -48,13 +48,13 @@ public class test : MonoBehaviour {
     private void AddAudio() {
         // Adds a sound component to buttons that have none; buttons that already have one keep
         // their current audio name.
-        var cs = FindObjectsOfType<UIButton>();
-        for (int i = 0; i < cs.Length; i++) {
-            var ui = cs[i].gameObject;
-            var add = ui.GetComponent<PlayUISound>();
-            if (add == null) {
-                add = ui.AddComponent<PlayUISound>();
-                add.audioName = m_AudioName;
+        var buttons = FindObjectsOfType<UIButton>();
+        for (int i = 0; i < buttons.Length; i++) {
+            var ui = buttons[i].gameObject;
+            var sound = ui.GetComponent<PlayUISound>();
+            if (sound == null) {
+                sound = ui.AddComponent<PlayUISound>();
+                sound.audioName = m_AudioName;
                 Debug.Log(ui);
             }
         }
