@@ -35,8 +35,8 @@ public class EquipmentData : Restrictions, Item
     /// Fixed at three slots, one per SkillClass (A, B, C); SkillData and SkillSave must stay the
     /// same length and index-aligned.
     /// </summary>
-    private SkillData[] m_SkillData = new SkillData[3];
-    private SkillSave[] m_SkillSave = new SkillSave[3];
+    private SkillData[] m_SkillData = new SkillData[(int)SkillClass.Count];
+    private SkillSave[] m_SkillSave = new SkillSave[(int)SkillClass.Count];
 
     private string m_SpecialSkillID = string.Empty;
 
@@ -302,8 +302,7 @@ public class EquipmentData : Restrictions, Item
     /// <param name="type"> SkillClass타입 </param>
     public SkillData GetSkillData(SkillClass type)
     {
-        var skillData = SkillData[(int)type];
-        return skillData;
+        return SkillData[(int)type];
     }
 
     /// <summary> C스킬을 가지고 있는 여부 </summary>
@@ -375,8 +374,7 @@ public class EquipmentData : Restrictions, Item
         EquipmentData data = equipmentData;
         if (data == null)
         {
-            ID id = DataManager.FindIDObject(ID);
-            data = (EquipmentData)id;
+            data = (EquipmentData)DataManager.FindIDObject(ID);
         }
 
         ValueData oriValueData = data.GetValue(ValueType.Upgrade);
@@ -434,8 +432,7 @@ public class EquipmentData : Restrictions, Item
             // is a random C skill rolled, and it is saved to the source item when one is given.
             if (!string.IsNullOrEmpty(id))
             {
-                var idObject = DataManager.FindIDObject(id);
-                var original = (SkillData)idObject;
+                var original = (SkillData)DataManager.FindIDObject(id);
                 generate = new SkillData(original, strengthen);
             }
             else
@@ -588,7 +585,7 @@ public class EquipmentData : Restrictions, Item
 
         // Copies ValueType 0 and 1 only; which types those are depends on the ValueType enum
         // order.
-        for (int i = 0; i < 2; i++)
+        for (int i = 0; i < (int)ValueType.Count; i++)
         {
             ValueType valType = (ValueType)i;
             ValueData valueData = data.GetValue(valType);
@@ -736,8 +733,7 @@ public struct EquipmentSave
     /// </summary>
     public EquipmentSave SetData(EquipmentData data)
     {
-        string str = string.Empty;
-        m_ID = data != null ? data.ID : str;
+        m_ID = data != null ? data.ID : string.Empty;
 
         m_StrengthenNumber = data != null ? data.StrengthenNumber : 0;
         m_Strengthen = data != null ? data.Strengthen : 0;
@@ -746,7 +742,7 @@ public struct EquipmentSave
         // Holds the item's own array, not a copy.
         m_SkillSave = data != null ? data.SkillSaveData : null;
         m_Special = data != null ? data.Special : false;
-        m_SpecialSkillID = data != null ? data.SpecialSkillID : str;
+        m_SpecialSkillID = data != null ? data.SpecialSkillID : string.Empty;
 
         return this;
     }

@@ -135,7 +135,7 @@ public class EquipmentDataObject : ScriptableObject
     private List<EquipmentSkill> m_AccessorySkill = new List<EquipmentSkill>();
 
     [SerializeField]
-    private Color[] m_EquipmentRare = new Color[5];
+    private Color[] m_EquipmentRare = new Color[(int)EquipmentRare.Count];
 
     public static Color GetColor(EquipmentRare type)
     {
@@ -207,10 +207,10 @@ public class EquipmentDataObject : ScriptableObject
         int index = m_EquipmentData[type].IndexOf(data);
         if (index == -1)
         {
-            EquipmentData d = (EquipmentData)DataManager.FindIDObject(data.ID);
-            if (d != null)
+            EquipmentData catalogData = (EquipmentData)DataManager.FindIDObject(data.ID);
+            if (catalogData != null)
             {
-                index = m_EquipmentData[type].IndexOf(d);
+                index = m_EquipmentData[type].IndexOf(catalogData);
             }
 
             if (index == -1)

@@ -28,7 +28,7 @@ public class Mercenary : UnitBase {
     /// Three slots indexed by (int)EquipmentType; GetEquipment and SwitchEquipment rely on that
     /// order.
     /// </summary>
-    [SerializeField] private EquipmentSave[] m_EquipmentSave = new EquipmentSave[3];
+    [SerializeField] private EquipmentSave[] m_EquipmentSave = new EquipmentSave[(int)EquipmentType.Count];
     [SerializeField] private TimeData m_ContractTime = new TimeData();
 
     private const int m_InitExp = 200;
@@ -44,15 +44,14 @@ public class Mercenary : UnitBase {
     /// </summary>
     public Mercenary(UnitBase baseData, int day) {
         m_MercenaryValueData = new int[(int)MercenaryValueType.Count];
-        m_EquipmentSave = new EquipmentSave[3];
+        m_EquipmentSave = new EquipmentSave[(int)EquipmentType.Count];
         m_ContractTime = new TimeData();
         SetData(baseData);
         DateTime? time = null;
         if (day == 0) {
             time = TimeData.TimeZero;
         } else {
-            var now = DateTime.Now;
-            time = now.AddDays(day);
+            time = DateTime.Now.AddDays(day);
         }
 
         m_ContractTime.SetTime(time.Value);
@@ -207,7 +206,7 @@ public class Mercenary : UnitBase {
         get {
             if (m_Equipment == null) {
                 //加載存檔
-                m_Equipment = new EquipmentData[3];
+                m_Equipment = new EquipmentData[(int)EquipmentType.Count];
                 for (int i = 0, n = m_Equipment.Length; i < n; i++) {
                     var equi = m_EquipmentSave[i].GetEquipment();
                     if (equi != null) {
@@ -290,7 +289,7 @@ public class Mercenary : UnitBase {
     /// change.
     /// </summary>
     public void SetEquipment(EquipmentData[] datas) {
-        int Length = 3;
+        int Length = (int)EquipmentType.Count;
         if (datas == null || datas.Length != Length) {
             return;
         }
@@ -359,7 +358,7 @@ public class Mercenary : UnitBase {
     ///  0     1   2   3   4
     /// </summary>
     /// <param name="value"></param>
-    public void UseVlaue(int[] value) {
+    public void UseValue(int[] value) {
         // Index 0 is skipped on purpose; only stats 1 to 4 are applied.
         if (value.Length != 5) {
             return;
@@ -410,7 +409,7 @@ public class Mercenary : UnitBase {
         var value = equipmentData.GetValue(ValueType.Require);
         // Checks the first eight DefaultValueType entries; every one must meet the equipment's
         // requirement.
-        for (int i = 0; i < 8; i++) {
+        for (int i = 0; i < (int)DefaultValueType.Count; i++) {
             var type = (DefaultValueType)i;
             int UB_Value = unitBase.GetValueData(type);
             int eq_value = value.GetValueData(type);

@@ -72,19 +72,19 @@ public class SkillData : Restrictions{
 		int addVal = LevelValue * (Level - 1);
 		SkillData srcData = FindSkill(this.ID);
 		// The loop covers the first two ValueType entries.
-		for (int vCount = 0, vLength = 2; vCount < vLength; vCount++) {
+		for (int vCount = 0, vLength = (int)ValueType.Count; vCount < vLength; vCount++) {
 			ValueType valueType = (ValueType)vCount;
 			ValueData valueData = GetValue(valueType);
 			valueData.ResetValue();
 
 			ValueData copyValueData = srcData.GetValue(valueType);
 			ValueData.ValueForLoop(type => {
-				int value = copyValueData.GetValueData((DefaultValueType)type);
+				int value = copyValueData.GetValueData(type);
 				if (value != 0 && valueType == ValueType.Upgrade)
 				{
 				    value += addVal;
 				}
-				valueData.SetValueData((DefaultValueType)type, value);
+				valueData.SetValueData(type, value);
 			});
 		}
 		if (UseValue) {
@@ -293,7 +293,6 @@ public class SkillData : Restrictions{
 	/// </summary>
 	public int GetRandomLevel {
 		get {
-			int levelResult = 0;
 			RandomMachine mRm = FightingData.GetRandomMachine;
 			mRm.Reset();
 			FightingData fd = DataManager.GetFighting().GetFightingData;
@@ -302,8 +301,7 @@ public class SkillData : Restrictions{
 				chance *= 10;
 				mRm.Add(vCount, chance);
 			}
-			levelResult = (int)mRm.Get(1, RandomMachine.Type.Normal)[0];
-			return levelResult;
+			return (int)mRm.Get(1, RandomMachine.Type.Normal)[0];
 		}
 	}
 }

@@ -218,8 +218,7 @@ public class UnitBase : ValueData, ValueBase
 
 	public int ConvertHp()
 	{
-		var result = (Str * ConvertStr) + (Int * ConvertInt) + (Dex * ConvertDex) + (Luk * ConvertLuk);
-		return result;
+		return (Str * ConvertStr) + (Int * ConvertInt) + (Dex * ConvertDex) + (Luk * ConvertLuk);
 	}
 
 	public static int ConvertHp(int[] value)
@@ -229,18 +228,16 @@ public class UnitBase : ValueData, ValueBase
 		{
 			return 0;
 		}
-		var result = value[(int)DefaultValueType.Str] * ConvertStr 
+		return value[(int)DefaultValueType.Str] * ConvertStr 
 			+ value[(int)DefaultValueType.Int] * ConvertInt 
 				+ value[(int)DefaultValueType.Dex] * ConvertDex 
 				+ value[(int)DefaultValueType.Luk] * ConvertLuk;
-		return result;
 	}
 
 	public static int ConvertHp(int allValue)
 	{
 		// With every stat at the same value, this is allValue * 14. For example, 10 gives 140.
-		var result = (allValue * ConvertStr) + (allValue * ConvertInt) + (allValue * ConvertDex) + (allValue * ConvertLuk);
-		return result;
+		return (allValue * ConvertStr) + (allValue * ConvertInt) + (allValue * ConvertDex) + (allValue * ConvertLuk);
 	}
 
 
@@ -254,7 +251,7 @@ public class UnitBase : ValueData, ValueBase
 	{
 		// Each Luk point adds 0.3 percent on top of the base chance. For example, Luk 10 with a 5%
 		// critical chance gives 0.03 + 0.05 = 0.08.
-		float chance = (Luk* 0.3f* 0.01f) + (((int)type == 0) ? CriticalStrikeChance : AvoidChance) * 0.01f;
+		float chance = (Luk* 0.3f* 0.01f) + ((type == TriggerChanceType.Attack) ? CriticalStrikeChance : AvoidChance) * 0.01f;
 		return chance >= UnityEngine.Random.value;
 	}
 
