@@ -5,13 +5,13 @@ public class RandomMachine
 {
 
     private List<Pack> sourceDatas;
-    private List<Pack> caculateDatas;
+    private List<Pack> calculateDatas;
     private List<object> resultDatas;
 
     public RandomMachine()
     {
         sourceDatas = new List<Pack>();
-        caculateDatas = new List<Pack>();
+        calculateDatas = new List<Pack>();
         resultDatas = new List<object>();
     }
 
@@ -67,10 +67,10 @@ public class RandomMachine
     public object[] Get(int count = 1, Type type = Type.Normal)
     {
         // 複製使用會改動資料, 抽全新資料
-        caculateDatas.Clear();
+        calculateDatas.Clear();
         // Draws work on a copy, so NonDuplicate removals never change the stored entries and each
         // Get starts from the full set.
-        caculateDatas.AddRange(sourceDatas);
+        calculateDatas.AddRange(sourceDatas);
 
         // 移除上一次抽到的資料, 抽出新資料
         resultDatas.Clear();
@@ -79,25 +79,25 @@ public class RandomMachine
         for (int i = 0; i < count; i++)
         {
             // With NonDuplicate, asking for more than there are entries returns fewer results.
-            if (caculateDatas.Count == 0) break;
+            if (calculateDatas.Count == 0) break;
 
             // 獲得總比數
-            int totalWeight = GetTotalWeight(caculateDatas);
+            int totalWeight = GetTotalWeight(calculateDatas);
             // 擲個骰子
             int roll = Random.Range(0, totalWeight);
 
             // Cumulative weights pick an entry. Example: weights 1, 3 with roll 2 pass 1 then
             // reach 4 > 2, so the second entry is chosen.
             var weight = 0;
-            for (int j = 0; j < caculateDatas.Count; j++)
+            for (int j = 0; j < calculateDatas.Count; j++)
             {
-                weight += caculateDatas[j].weight;
+                weight += calculateDatas[j].weight;
                 if (weight > roll)
                 {
-                    resultDatas.Add(caculateDatas[j].data);
+                    resultDatas.Add(calculateDatas[j].data);
                     if (type == Type.NonDuplicate)
                     {
-                        caculateDatas.RemoveAt(j);
+                        calculateDatas.RemoveAt(j);
                     }
                     break;
                 }
@@ -136,7 +136,7 @@ public class RandomMachine
     public void Reset()
     {
         sourceDatas.Clear();
-        caculateDatas.Clear();
+        calculateDatas.Clear();
         resultDatas.Clear();
     }
 
