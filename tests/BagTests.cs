@@ -1,4 +1,4 @@
-// Jobs of the item bag (issue 7): filters, the entry popup, selling pieces and items, batch sale, and the rules they rest on.
+// Jobs of the item bag: filters, the entry popup, selling pieces and items, batch sale, and the rules they rest on.
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;

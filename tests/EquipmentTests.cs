@@ -1,4 +1,4 @@
-// Jobs of the equipment screen, its bag picker, strengthen and fusion (issue 6), and the rules they rest on.
+// Jobs of the equipment screen, its bag picker, strengthen and fusion, and the rules they rest on.
 using System.Linq;
 using UnityEngine;
 using Xunit;

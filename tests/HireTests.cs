@@ -1,4 +1,4 @@
-// Jobs of the employment and team screens (issue 5), and the rules they rest on.
+// Jobs of the employment and team screens, and the rules they rest on.
 using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Music, interface sounds and effects (issue 10): what the player hears and sees start, and the pools behind them.
+// Music, interface sounds and effects: what the player hears and sees start, and the pools behind them.
 using System;
 using System.IO;
 using System.Linq;
